@@ -1,0 +1,31 @@
+namespace Microsoft.Office.Interop.Outlook {
+    using System.Runtime.InteropServices;
+    
+    /// <summary>
+    /// Embedded copy of Outlook's MAPIFolder, exposing only Items and StoreID.
+    /// </summary>
+    [ComImport()]
+    [Guid("00063006-0000-0000-C000-000000000046")]
+    [TypeIdentifier()]
+    public interface MAPIFolder {
+        [DispId(12544)]
+        Microsoft.Office.Interop.Outlook.Items Items {
+            [DispId(12544)]
+            [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)]
+            [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            get;
+        }
+        
+        /// <summary>
+        /// StoreID identifies the store that holds this folder. Pair it with an entry ID to fetch
+        /// an item from that store.
+        /// </summary>
+        [DispId(12552)]
+        string StoreID {
+            [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)]
+            [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            [DispId(12552)]
+            get;
+        }
+    }
+}

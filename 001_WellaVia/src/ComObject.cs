@@ -58,7 +58,7 @@ namespace WellaVia
 			}
 			if (comObj != null)
 			{
-				Marshal.ReleaseComObject(comObj);
+				if (Marshal.IsComObject(comObj)) Marshal.ReleaseComObject(comObj);
 			}
 			else if (log != null)
 			{

@@ -10,5 +10,7 @@ namespace WellaVia.Core
 		public Microsoft.Office.Core.LanguageSettings Raw => obj;
 
 		public LanguageSettings(Microsoft.Office.Core.LanguageSettings obj, bool noRelease = false) : base(obj, noRelease) { this.obj = obj; }
+
+		public int get_LanguageID(Microsoft.Office.Core.MsoAppLanguageID id) => obj.get_LanguageID(id);
 	}
 }

@@ -30,7 +30,7 @@ namespace WellaVia.Outlook
                 {
                     return new MailItem(_out_ as Microsoft.Office.Interop.Outlook.MailItem, false);
                 }
-                if (((_out_) != ((null))))
+                if (((_out_) != ((null))) && Marshal.IsComObject(_out_))
                 {
                     Marshal.ReleaseComObject(_out_);
                 }

@@ -26,7 +26,7 @@ namespace WellaVia.Outlook
             this.obj = obj;
         }
         
-        public virtual object GetProperty(string property)
+        public virtual dynamic GetProperty(string property)
         {
             return obj.GetProperty(property);
         }

@@ -65,7 +65,7 @@ namespace QuadaRio
         }
 
 
-        static public Exception CreateSolrivikServerException(String errorType, String message, String url, Dictionary<String, String> metadata = null)
+        static public Exception CreateSolrivikServerException(String errorType, String message, String url = "", Dictionary<String, String> metadata = null)
         {
             // No server-supplied id exists on this path, so a fresh Guid fills Uuid.
             return new SolrivikServerException(Guid.NewGuid().ToString() ,errorType, message, url, metadata);

@@ -9,7 +9,6 @@ namespace Microsoft.Office.Interop.Outlook {
     /// </summary>
     [ComImport()]
     [Guid("0006304A-0000-0000-C000-000000000046")]
-    [TypeIdentifier()]
     public interface AddressEntries : System.Collections.IEnumerable {
         [DispId(80)]
         int Count {

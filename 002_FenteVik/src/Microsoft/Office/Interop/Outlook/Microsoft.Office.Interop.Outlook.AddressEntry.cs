@@ -7,7 +7,6 @@ namespace Microsoft.Office.Interop.Outlook {
     /// </summary>
     [ComImport()]
     [Guid("0006304B-0000-0000-C000-000000000046")]
-    [TypeIdentifier()]
     public interface AddressEntry {
         [DispId(12291)]
         string Address {

@@ -6,7 +6,6 @@ namespace Microsoft.Office.Interop.Outlook {
     /// </summary>
     [ComImport()]
     [Guid("00063007-0000-0000-C000-000000000046")]
-    [TypeIdentifier()]
     public interface Attachment {
         [DispId(12289)]
         string DisplayName {

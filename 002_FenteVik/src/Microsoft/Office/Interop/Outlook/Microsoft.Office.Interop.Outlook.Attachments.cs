@@ -5,7 +5,6 @@ namespace Microsoft.Office.Interop.Outlook {
     
     [ComImport()]
     [Guid("0006303C-0000-0000-C000-000000000046")]
-    [TypeIdentifier()]
     public interface Attachments : System.Collections.IEnumerable {
         [DispId(80)]
         int Count {

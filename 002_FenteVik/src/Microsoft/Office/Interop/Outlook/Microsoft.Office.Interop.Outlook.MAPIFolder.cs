@@ -2,11 +2,10 @@ namespace Microsoft.Office.Interop.Outlook {
     using System.Runtime.InteropServices;
     
     /// <summary>
-    /// Embedded copy of Outlook's MAPIFolder, exposing only Items and StoreID.
+    /// Outlook's MAPIFolder, with the members that WellaVia and FenteVik read.
     /// </summary>
     [ComImport()]
     [Guid("00063006-0000-0000-C000-000000000046")]
-    [TypeIdentifier()]
     public interface MAPIFolder {
         [DispId(12544)]
         Microsoft.Office.Interop.Outlook.Items Items {
@@ -27,5 +26,11 @@ namespace Microsoft.Office.Interop.Outlook {
             [DispId(12552)]
             get;
         }
+
+        string EntryID { get; }
+        string FolderPath { get; }
+        Microsoft.Office.Interop.Outlook.Folders Folders { get; }
+        string Name { get; }
+        Microsoft.Office.Interop.Outlook.OlItemType DefaultItemType { get; }
     }
 }

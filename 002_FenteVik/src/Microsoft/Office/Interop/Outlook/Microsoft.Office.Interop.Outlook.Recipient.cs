@@ -3,7 +3,6 @@ namespace Microsoft.Office.Interop.Outlook {
     
     [ComImport()]
     [Guid("00063045-0000-0000-C000-000000000046")]
-    [TypeIdentifier()]
     public interface Recipient {
         /// <summary>
         /// The address entry is reliable only after the recipient has resolved.
@@ -28,6 +27,8 @@ namespace Microsoft.Office.Interop.Outlook {
             [DispId(12289)]
             get;
         }
+
+        string Address { get; }
 
         /// <summary>
         /// Checks the recipient against the address book and returns true only on a match.

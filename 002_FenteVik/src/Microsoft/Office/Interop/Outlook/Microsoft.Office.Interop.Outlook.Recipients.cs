@@ -4,7 +4,6 @@ namespace Microsoft.Office.Interop.Outlook {
     
     [ComImport()]
     [Guid("0006303B-0000-0000-C000-000000000046")]
-    [TypeIdentifier()]
     public interface Recipients : System.Collections.IEnumerable {
         [DispId(80)]
         int Count {

@@ -4,7 +4,6 @@ namespace Microsoft.Office.Interop.Outlook {
     
     [ComImport()]
     [Guid("00063087-0000-0000-C000-000000000046")]
-    [TypeIdentifier()]
     public interface Selection : System.Collections.IEnumerable {
         [DispId(80)]
         int Count {

@@ -7,7 +7,6 @@ namespace Microsoft.Office.Interop.Outlook {
     /// </summary>
     [ComImport()]
     [Guid("00063005-0000-0000-C000-000000000046")]
-    [TypeIdentifier()]
     public interface _Inspector {
         /// <summary>
         /// Returned as a plain object because the window can show mail, appointments or other item
@@ -37,7 +36,7 @@ namespace Microsoft.Office.Interop.Outlook {
         /// Callers read this only after IsWordMail returns true.
         /// </summary>
         [DispId(8463)]
-        object WordEditor {
+        dynamic WordEditor {
             [DispId(8463)]
             [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.IDispatch)]
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]

@@ -5,13 +5,11 @@ using System.Runtime.CompilerServices;
 namespace Microsoft.Office.Interop.Outlook
 {
     /// <summary>
-    /// Embedded interop types are matched to the host's types by the type library Guid and full
-    /// name in TypeIdentifier, so neither may be changed.
+    /// These types are compiled into the interop stand-in assembly (OfficeInterop), not embedded;
+    /// consumers reference that assembly, so each type exists exactly once.
     /// </summary>
-    [TypeIdentifier("00062fff-0000-0000-c000-000000000046", "Microsoft.Office.Interop.Outlook.ApplicationEvents_11_QuitEventHandler")]
     public delegate void ApplicationEvents_11_QuitEventHandler();
 
-    [TypeIdentifier("00062fff-0000-0000-c000-000000000046", "Microsoft.Office.Interop.Outlook.ApplicationEvents_11_StartupEventHandler")]
     public delegate void ApplicationEvents_11_StartupEventHandler();
 
     /// <summary>
@@ -19,7 +17,6 @@ namespace Microsoft.Office.Interop.Outlook
     /// host event calls which method.
     /// </summary>
     [ComImport]
-    [TypeIdentifier]
     [Guid("0006300F-0000-0000-C000-000000000046")]
     [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface ExplorerEvents_10
@@ -42,7 +39,6 @@ namespace Microsoft.Office.Interop.Outlook
         void InlineResponseClose();
     }
 
-    [TypeIdentifier("00062fff-0000-0000-c000-000000000046", "Microsoft.Office.Interop.Outlook.ExplorerEvents_10_CloseEventHandler")]
     public delegate void ExplorerEvents_10_CloseEventHandler();
 
     /// <summary>
@@ -50,8 +46,6 @@ namespace Microsoft.Office.Interop.Outlook
     /// +=.
     /// </summary>
     [ComEventInterface(typeof(ExplorerEvents_10), typeof(ExplorerEvents_10))]
-    [ComImport]
-    [TypeIdentifier("00062fff-0000-0000-c000-000000000046", "Microsoft.Office.Interop.Outlook.ExplorerEvents_10_Event")]
     public interface ExplorerEvents_10_Event
     {
         /// <summary>
@@ -64,16 +58,12 @@ namespace Microsoft.Office.Interop.Outlook
         event ExplorerEvents_10_InlineResponseCloseEventHandler InlineResponseClose;
     }
 
-    [TypeIdentifier("00062fff-0000-0000-c000-000000000046", "Microsoft.Office.Interop.Outlook.ExplorerEvents_10_InlineResponseCloseEventHandler")]
     public delegate void ExplorerEvents_10_InlineResponseCloseEventHandler();
 
-    [TypeIdentifier("00062fff-0000-0000-c000-000000000046", "Microsoft.Office.Interop.Outlook.ExplorerEvents_10_InlineResponseEventHandler")]
     public delegate void ExplorerEvents_10_InlineResponseEventHandler([MarshalAs(UnmanagedType.IDispatch)] object Item);
 
-    [TypeIdentifier("00062fff-0000-0000-c000-000000000046", "Microsoft.Office.Interop.Outlook.ExplorerEvents_10_SelectionChangeEventHandler")]
     public delegate void ExplorerEvents_10_SelectionChangeEventHandler();
 
-    [TypeIdentifier("00062fff-0000-0000-c000-000000000046", "Microsoft.Office.Interop.Outlook.ExplorersEvents_NewExplorerEventHandler")]
     public delegate void ExplorersEvents_NewExplorerEventHandler([MarshalAs(UnmanagedType.Interface), In] Explorer Explorer);
 
     /// <summary>
@@ -81,7 +71,6 @@ namespace Microsoft.Office.Interop.Outlook
     /// one interface.
     /// </summary>
     [ComImport]
-    [TypeIdentifier]
     [Guid("0006302A-0000-0000-C000-000000000046")]
     [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface InspectorEvents_10
@@ -91,21 +80,17 @@ namespace Microsoft.Office.Interop.Outlook
         void Close();
     }
 
-    [TypeIdentifier("00062fff-0000-0000-c000-000000000046", "Microsoft.Office.Interop.Outlook.InspectorEvents_10_CloseEventHandler")]
     public delegate void InspectorEvents_10_CloseEventHandler();
 
     /// <summary>
     /// Only the Close event of inspectors is exposed through this event interface.
     /// </summary>
     [ComEventInterface(typeof(InspectorEvents_10), typeof(InspectorEvents_10))]
-    [ComImport]
-    [TypeIdentifier("00062fff-0000-0000-c000-000000000046", "Microsoft.Office.Interop.Outlook.InspectorEvents_10_Event")]
     public interface InspectorEvents_10_Event
     {
         event InspectorEvents_10_CloseEventHandler Close;
     }
 
-    [TypeIdentifier("00062fff-0000-0000-c000-000000000046", "Microsoft.Office.Interop.Outlook.InspectorsEvents_NewInspectorEventHandler")]
     public delegate void InspectorsEvents_NewInspectorEventHandler([MarshalAs(UnmanagedType.Interface), In] Inspector Inspector);
 
     /// <summary>
@@ -113,7 +98,6 @@ namespace Microsoft.Office.Interop.Outlook
     /// sending or forwarding the item.
     /// </summary>
     [ComImport]
-    [TypeIdentifier]
     [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     [Guid("0006302B-0000-0000-C000-000000000046")]
     public interface ItemEvents_10
@@ -149,12 +133,10 @@ namespace Microsoft.Office.Interop.Outlook
     /// <summary>
     /// Raised with the attachment being removed from an item.
     /// </summary>
-    [TypeIdentifier("00062fff-0000-0000-c000-000000000046", "Microsoft.Office.Interop.Outlook.ItemEvents_10_AttachmentRemoveEventHandler")]
     public delegate void ItemEvents_10_AttachmentRemoveEventHandler([MarshalAs(UnmanagedType.Interface), In] Attachment Attachment);
 
     /// <summary>
     /// Cancel is passed by reference so the handler's change reaches the host.
     /// </summary>
-    [TypeIdentifier("00062fff-0000-0000-c000-000000000046", "Microsoft.Office.Interop.Outlook.ItemEvents_10_CloseEventHandler")]
     public delegate void ItemEvents_10_CloseEventHandler([Out, In] ref bool Cancel);
 }

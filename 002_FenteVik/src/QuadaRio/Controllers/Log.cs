@@ -1,0 +1,32 @@
+using System;
+
+namespace QuadaRio.Controllers
+{
+    /// <summary>
+    /// QuadaRio's log: forwards every entry to Handler, when one is set.
+    /// </summary>
+    public static class Log
+    {
+        public static LogEventHandler Handler { get; set; }
+
+        public static void Trace(string message, Exception ex = null) => Write("TRACE", message, ex);
+
+        public static void Debug(string message, Exception ex = null) => Write("DEBUG", message, ex);
+
+        public static void Info(string message, Exception ex = null) => Write("INFO", message, ex);
+
+        public static void Warn(string message, Exception ex = null) => Write("WARN", message, ex);
+
+        public static void Error(string message, Exception ex = null) => Write("ERROR", message, ex);
+
+        private static void Write(string type, string message, Exception ex)
+        {
+            Handler?.Invoke(type, message, ex);
+        }
+    }
+}
+
+// Imported by IClientContextController; it holds no type.
+namespace QuadaRio.Controllers.EncryptionControl
+{
+}

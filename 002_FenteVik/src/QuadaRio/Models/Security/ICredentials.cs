@@ -1,0 +1,9 @@
+namespace QuadaRio.Models.Security
+{
+    /// <summary>
+    /// Credentials a connection signs in with.
+    /// </summary>
+    public interface ICredentials
+    {
+    }
+}

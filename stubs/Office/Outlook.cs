@@ -12,7 +12,7 @@ namespace Microsoft.Office.Interop.Outlook
     public enum OlBodyFormat { olFormatUnspecified = 0, olFormatPlain = 1, olFormatHTML = 2 }
     public enum OlImportance { olImportanceLow = 0, olImportanceNormal = 1, olImportanceHigh = 2 }
     public enum OlInspectorClose { olSave = 0, olDiscard = 1, olPromptForSave = 2 }
-    public enum OlAddressEntryUserType { olExchangeUserAddressEntry = 0, olSmtpAddressEntry = 30 }
+    public enum OlAddressEntryUserType { olExchangeUserAddressEntry = 0, olExchangeDistributionListAddressEntry = 1, olOutlookDistributionListAddressEntry = 11, olSmtpAddressEntry = 30 }
 
     public delegate void ItemEvents_10_OpenEventHandler(ref bool Cancel);
     public delegate void ItemEvents_10_SendEventHandler(ref bool Cancel);

@@ -30,10 +30,6 @@ namespace FenteVik
     [PermissionSet(SecurityAction.Demand, Name = "FullTrust")]
     public sealed partial class ThisAddIn : OutlookAddInBase, ISolleVoAddIn
     {
-        /// <summary>
-        /// This logger is named after the declaring type of the current method.
-        /// </summary>
-        private readonly static Logger log = NLogFactory.GetLogger(MethodInfo.GetCurrentMethod().DeclaringType);
         private static MessageBoxForm messageBoxForm = null;
         public bool IsLoggingLevelInitialized
         {
@@ -1003,13 +999,6 @@ namespace FenteVik
         #region Subclass handles Outlook WM_CLOSE messages
         public class SubclassHwnd : NativeWindow
         {
-            private const int WM_CLOSE = 0x0010;
-            private const int WM_WINDOWPOSCHANGING = 0x0046;
-            private const int WM_SIZING = 0x0214;
-            private const int WM_MOVING = 0x0216;
-
-            private ThisAddIn thisAddIn;
-
             public SubclassHwnd(ThisAddIn thisAddIn)
             {
                 this.thisAddIn = thisAddIn;

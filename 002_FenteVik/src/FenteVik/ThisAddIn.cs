@@ -31,6 +31,13 @@ namespace FenteVik
 
         public partial class SubclassHwnd : NativeWindow
         {
+            private const int WM_CLOSE = 0x0010;
+            private const int WM_WINDOWPOSCHANGING = 0x0046;
+            private const int WM_SIZING = 0x0214;
+            private const int WM_MOVING = 0x0216;
+
+            private ThisAddIn thisAddIn;
+
             public SubclassHwnd(ThisAddIn thisAddIn)
             {
                 this.thisAddIn = thisAddIn;
@@ -40,7 +47,7 @@ namespace FenteVik
                 // Prevent Window from Closing if are uploading
                 if (SendEmailController.Instance.ActiveUploadsCount > 0)
                 {
-                    if (m.Msg == (long)Win32Message.WM_CLOSE)
+                    if (m.Msg == WM_CLOSE)
                     {
                         MessageBox.Show(SOLRIVIKStrings.SolrivikSendInProgress_CloseCancelled, SOLRIVIKStrings.SolrivikSendInProgressCaption, MessageBoxButtons.OK, MessageBoxIcon.Error);
                         return;
@@ -49,7 +56,7 @@ namespace FenteVik
                 // Window moved tells the AddIn to keep the Notification Window positioned
                 if (thisAddIn != null)
                 {
-                    if (m.Msg == (long)Win32Message.WM_MOVING || m.Msg == (long)Win32Message.WM_SIZING || m.Msg == (long)Win32Message.WM_WINDOWPOSCHANGING)
+                    if (m.Msg == WM_MOVING || m.Msg == WM_SIZING || m.Msg == WM_WINDOWPOSCHANGING)
                     {
                         thisAddIn.Window_Moved();
                         return;
@@ -64,10 +71,34 @@ namespace FenteVik
             }
         }
 
-        static ThisAddIn()
-        {
-            log = NLogFactory.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
-        }
+        /// <summary>
+        /// This logger is named after the declaring type of the current method.
+        /// </summary>
+        internal static readonly NLog.Logger log = NLogFactory.GetLogger(MethodInfo.GetCurrentMethod().DeclaringType);
+
+        private const string ENVIRONMENT_VARIABLE_DEBUG_FLAG_NAME = "SOLRIVIK_OUTLOOK_ADDIN_DEBUG";
+        private const string ENVIRONMENT_VARIABLE_DEBUG_FLAG_VALUE_MESSAGE_ON_START = "MessageOnStart";
+        private const string ENVIRONMENT_VARIABLE_DEBUG_FLAG_VALUE_LOG_LEVEL_DEBUG = "LogLevelDebug";
+
+        private object interceptorsLock;
+        private object explorersLock;
+        private List<SolrivikMailInterceptor> mailInterceptorsList;
+        private List<SolrivikExplorerInterceptor> explorerInterceptorsList;
+        private SubclassHwnd subclassHwnd;
+        private NotificationForm frmNotifications;
+        private Application application;
+        // kept so the NewInspector / NewExplorer handlers stay attached
+        private Inspectors inspectors;
+        private Explorers explorers;
+        private object missing;
+        private bool loggingLevelInitialized;
+        private bool addInInitialized;
+        private string temporaryAttachmentPath;
+        private SynchronizationContext uiSynchronizationContext;
+        private int outlookMailsSending;
+
+        public bool IsOutlookClosing { get; private set; }
+        public bool IsSendingInline { get; set; }
 
         public bool IsLoggingLevelInitialized { get { return loggingLevelInitialized; } }
 
@@ -84,7 +115,7 @@ namespace FenteVik
 
         [HandleProcessCorruptedStateExceptions]
 
-        private void ThisAddIn_Startup(Object sender, EventArgs e)
+        private void ThisAddIn_Startup(object sender, EventArgs e)
         {
 
             // Set the UI thread SynchronizationContext
@@ -166,7 +197,7 @@ namespace FenteVik
         }
 
         [HandleProcessCorruptedStateExceptions]
-        private void ThisAddIn_Shutdown(Object sender, EventArgs e)
+        private void ThisAddIn_Shutdown(object sender, EventArgs e)
         {
             log.Debug("-------------------- Calling ThisAddIn_Shutdown (only runs for Add-in Disable) --------------------");
             
@@ -259,6 +290,101 @@ namespace FenteVik
             CleanUp();
         }
 
+        /// <summary>
+        /// Runs once, from ThisAddIn_Startup or, in single-window mode, from the first ribbon Load.
+        /// </summary>
+        [HandleProcessCorruptedStateExceptions]
+        public void InitializeAddIn()
+        {
+            if (addInInitialized)
+                return;
+            addInInitialized = true;
+
+            if (!loggingLevelInitialized)
+                InitializeLogginglevel();
+            log.Info("-------------------- Initializing Add-in " + GetType().Assembly.GetName().Version.ToString(3) + " --------------------");
+            try
+            {
+                CanInitializeAddIn();
+                if (!ApplicationSettings.Default.DisableNetVersionCheck)
+                    CheckNetVersion();
+                SetUILanguage();
+                GetCustomButtonText();
+                SetPrincipalPolicyToWindowsPrincipal();
+
+                temporaryAttachmentPath = FileUtils.CreateTemporaryFolderOnPath(System.IO.Path.GetTempPath());
+                frmNotifications = new NotificationForm(NotificationsController.Instance);
+                // Create the handle on this (UI) thread, so the form's Invoke calls from worker threads land here
+                IntPtr notificationsHandle = frmNotifications.Handle;
+
+                ((Microsoft.Office.Interop.Outlook.ApplicationEvents_11_Event)Application).Startup += Application_Startup;
+                ((Microsoft.Office.Interop.Outlook.ApplicationEvents_11_Event)Application).Quit += Application_Quit;
+                inspectors = GetApplication().Inspectors;
+                inspectors.NewInspector += Inspectors_NewInspector;
+                explorers = GetApplication().Explorers;
+                explorers.NewExplorer += Explorers_NewExplorer;
+
+                AttachAccountMailReceivedHandlers();
+
+                // Windows already open before the events were attached
+                FindOrCreateInterceptorForActiveInspector();
+                Explorer explorer = GetApplication().ActiveExplorer();
+                if (explorer?.GetRaw() == null || FindExplorerInterceptor(explorer) != null || CreateInterceptorForExplorer(explorer) == null)
+                {
+                    OutlookUtils.SafelyReleaseObject(explorer);
+                }
+
+                InvalidateUI();
+                log.Info("--------------------- Add-in Initialized ---------------------");
+            }
+            catch (Exception e)
+            {
+                log.Error("Add-in initialization failed: " + e.Message, e);
+                DisableUI();
+                ExceptionDialog dlg = new ExceptionDialog(e);
+                dlg.ShowDialog();
+            }
+        }
+
+        private void CleanUp()
+        {
+            log.Debug("Cleaning up Add-in");
+            try
+            {
+                if (Application != null)
+                {
+                    ((Microsoft.Office.Interop.Outlook.ApplicationEvents_11_Event)Application).Startup -= Application_Startup;
+                    ((Microsoft.Office.Interop.Outlook.ApplicationEvents_11_Event)Application).Quit -= Application_Quit;
+                }
+                if (inspectors != null)
+                {
+                    inspectors.NewInspector -= Inspectors_NewInspector;
+                    OutlookUtils.SafelyReleaseObject(inspectors);
+                    inspectors = null;
+                }
+                if (explorers != null)
+                {
+                    explorers.NewExplorer -= Explorers_NewExplorer;
+                    OutlookUtils.SafelyReleaseObject(explorers);
+                    explorers = null;
+                }
+                RemoveExplorerWindowMessageHandler();
+                SolrivikMailReceivedFactory.DisposeSolrivikMailReceivers();
+                if (frmNotifications != null)
+                {
+                    frmNotifications.Dispose();
+                    frmNotifications = null;
+                }
+                FileUtils.DeleteFolder(temporaryAttachmentPath);
+            }
+            catch (Exception e)
+            {
+                log.Error("Error during Add-in Clean Up: " + e.Message, e);
+            }
+            ComUtils.Dump();
+            NLogFactory.FlushNow();
+        }
+
         private void AttachExplorerWindowMessageHandler()
         {
             Application a = GetApplication();
@@ -316,7 +442,7 @@ namespace FenteVik
                 {
                     for (int i = 1; i <= accounts.Count; i++)
                     {
-                        Account account = accounts.get_Item(i);
+                        Account account = accounts[i];
                         SolrivikMailReceivedFactory.CreateSolrivikMailReceiverForAccount(account);
                         OutlookUtils.SafelyReleaseObject(account);
                     }
@@ -899,9 +1025,9 @@ namespace FenteVik
         public ThisAddIn(Microsoft.Office.Tools.Outlook.Factory factory, IServiceProvider serviceProvider)
             : base(factory, serviceProvider, "AddIn", "ThisAddIn")
         {
-            interceptorsLock = new Object();
+            interceptorsLock = new object();
             mailInterceptorsList = new List<SolrivikMailInterceptor>();
-            explorersLock = new Object();
+            explorersLock = new object();
             explorerInterceptorsList = new List<SolrivikExplorerInterceptor>();
 
             missing = Type.Missing;

@@ -1,8 +1,6 @@
 using FenteVik.Forms;
 using QuadaRio;
 using QuadaRio.Models.DataTypes;
-using FenteVik.Constants;
-using FenteVik.Controllers.Security;
 using FenteVik.Interfaces;
 using FenteVik.Logging;
 using FenteVik.Models;

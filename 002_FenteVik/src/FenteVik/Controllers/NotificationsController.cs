@@ -176,7 +176,7 @@ namespace FenteVik.Controllers
             logger.Debug("Checking for new Notifications on thread id=" + Thread.CurrentThread.ManagedThreadId.ToString() +
                         " apartment=" + Thread.CurrentThread.GetApartmentState().ToString() +
                         " isThreadPool=" + Thread.CurrentThread.IsThreadPoolThread.ToString() +
-                        " loginFormPresent=" + (LoginForm.Instance != null).ToString());
+                        " loginFormPresent=" + (AddAccountForm.Instance != null).ToString());
 
             var pollFormCalled = false;
             // The form is fetched twice; both calls must return the same instance for the colour
@@ -519,7 +519,7 @@ namespace FenteVik.Controllers
                             {
                                 // Notify
                                 var notification = new SolrivikTfaEntriesNotification(pendingTfaRecipientsList.Users,
-                                    ApplicationSettings.Default.NotificationPendingMailsToReleasePriority);
+                                    ApplicationSettings.Default.NotificationPendingTfaEntriesPriority);
                                 AddNotification(thisAddIn, notification);
                             }
                         }

@@ -441,7 +441,7 @@ namespace FenteVik.Controllers
         /// Blocking version that shows a requesting form when the user is not cached. Returns null
         /// when not logged in, when the form fails, or when re-authorization is declined.
         /// </summary>
-        protected SolrivikUser GetSessionUser(ISolleVoAddIn thisAddIn, SolrivikUserAccount userAccount, IWin32Window parentWindow)
+        protected SolrivikUser GetSessionUser(ISolleVoAddIn thisAddIn, SolrivikUserAccount userAccount, IWin32Window parentWindow = null)
         {
             SolrivikClientResult clientResult = null;
             SolrivikUser sessionUser = null;

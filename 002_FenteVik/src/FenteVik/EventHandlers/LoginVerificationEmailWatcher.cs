@@ -39,6 +39,8 @@ namespace FenteVik.EventHandlers
 
         private static readonly object syncRoot = new object();
 
+        private WellaVia.Outlook.Application application;
+
         private static LoginVerificationEmailWatcher instance;
 
         private readonly System.Windows.Forms.Timer timer;

@@ -1,4 +1,3 @@
-using FenteVik.Configuration;
 using NLog;
 using EncryptionLibrary;
 using FenteVik.Controllers;

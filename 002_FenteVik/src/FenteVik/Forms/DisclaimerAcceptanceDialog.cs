@@ -1,4 +1,3 @@
-using FenteVik.Extensions;
 using FenteVik.Interfaces;
 using FenteVik.Models;
 using QuadaRio.Models.DataTypes;
@@ -22,7 +21,7 @@ namespace FenteVik.Forms
 
         #region Properties
 
-        public static LoginForm Instance { get; set; }
+        public static DisclaimerAcceptanceDialog Instance { get; set; }
 
         /// <summary>
         /// Gets the solrivik query result.

@@ -48,6 +48,7 @@ namespace FenteVik.Forms
         private ISolleVoAddIn thisAddIn;
         private SolrivikUserAccount userAccount;
         private SolrivikNewMailInterceptor interceptor;
+        private OutlookMailItem mailItem;
         private bool sendOutlookMailAtCompletion;
         private int selectedSecurityLevel;
         private int selectedExpirationDays;

@@ -1,7 +1,6 @@
 using QuadaRio.Models.DataTypes;
 using FenteVik.Controllers;
 using FenteVik.Models;
-using FenteVik.Models.EventArguments;
 using FenteVik.Utils;
 using System;
 using System.Windows.Forms;

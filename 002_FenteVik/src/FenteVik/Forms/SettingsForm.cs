@@ -1,9 +1,7 @@
 using FenteVik.Components;
 using FenteVik.Controllers;
-using FenteVik.Enum;
 using FenteVik.Helper;
 using FenteVik.Models;
-using FenteVik.ResourceHelpers;
 using FenteVik.UserControls;
 using QuadaRio.Models.DataTypes;
 using FenteVik.Utils;

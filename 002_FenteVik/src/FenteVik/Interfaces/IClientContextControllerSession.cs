@@ -1,4 +1,4 @@
-using FenteVik.Models.ClientContextControllerSession;
+using static FenteVik.Models.ClientContextControllerSession;
 using QuadaRio.Interfaces;
 using QuadaRio.Models.DataTypes;
 using System;

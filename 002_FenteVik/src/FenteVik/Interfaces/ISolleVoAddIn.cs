@@ -29,5 +29,7 @@ namespace FenteVik.Interfaces
         bool SendAndReceive(bool showProgressDialog = false);
 
         NotificationForm GetNotificationsForm();
+
+        WellaVia.Outlook.Application GetApplication();
     }
 }

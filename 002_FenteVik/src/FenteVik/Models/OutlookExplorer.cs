@@ -18,6 +18,8 @@ namespace FenteVik.Models
             get { return (Explorer)comItem; }
         }
 
+        public SOLRIVIKExplorerRibbon Ribbon { get; set; }
+
         #endregion
 
         public OutlookExplorer(Explorer item)

@@ -28,22 +28,6 @@ namespace FenteVik.Models
     public class OutlookMailItem : OutlookItem
     {
         /// <summary>
-        /// This caches MailItem.EntryID. It is filled at construction and updated only when Save
-        /// actually calls MailItem.Save, so it can lag behind the COM item.
-        /// </summary>
-        private string entryID;
-
-        public virtual string EmailType { get; set; } = AmpliDeliverySentEvent.EMAIL_TYPE_NEW;
-
-        public OutlookMailItem(MailItem item) : base(item)
-        {
-            comRecursiveDispose = false;
-            // This reads the EntryID once, so the EntryID property can answer without a COM call.
-            // For an unsaved item it stays blank until the first Save.
-            RefreshData();
-        }
-
-        /// <summary>
         /// Wrapper over Outlook.MailItem
         /// </summary>
         private MailItem MailItem
@@ -383,8 +367,6 @@ namespace FenteVik.Models
         }
 
         #region methods
-
-        public virtual bool DefaultSendButtonPressed { get; set; }
 
         public virtual void Display()
         {

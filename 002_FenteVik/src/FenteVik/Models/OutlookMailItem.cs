@@ -15,6 +15,7 @@ using FenteVik.Helper;
 using FenteVik.Interfaces;
 using FenteVik.Utils;
 using FenteVik.ViewModels;
+using FenteVik.Pip.Events;
 using NLog;
 using Microsoft.Office.Interop.Outlook;
 using MailItem = WellaVia.Outlook.MailItem;
@@ -35,6 +36,22 @@ namespace FenteVik.Models
 {
     public class OutlookMailItem : OutlookItem
     {
+        /// <summary>
+        /// This caches MailItem.EntryID. It is filled at construction and updated only when Save
+        /// actually calls MailItem.Save, so it can lag behind the COM item.
+        /// </summary>
+        private string entryID;
+
+        public virtual string EmailType { get; set; } = AmpliDeliverySentEvent.EMAIL_TYPE_NEW;
+
+        public OutlookMailItem(MailItem item) : base(item)
+        {
+            comRecursiveDispose = false;
+            // This reads the EntryID once, so the EntryID property can answer without a COM call.
+            // For an unsaved item it stays blank until the first Save.
+            RefreshData();
+        }
+
         #region private members
         /// <summary>
         /// Prefixes of attachments the add-in embeds itself. ValidateMessageAttachments lets names
@@ -318,6 +335,10 @@ namespace FenteVik.Models
         /// or, failing that, in the download button summary.
         /// </summary>
         public virtual bool IsSolrivikEmail => !string.IsNullOrWhiteSpace(GetMailUuidFromCustomHeader());
+
+        public virtual bool DefaultSendButtonPressed { get; set; }
+
+        public virtual bool? HasRealAttachmentsAtSend { get; set; }
 
         /// <summary>
         /// Displays this item in an inspector.

@@ -16,29 +16,6 @@ namespace FenteVik.Models
     /// </summary>
     public class SolrivikDownloadNotification : SolrivikNotification
     {
-        private readonly Stopwatch stopwatch;
-        private readonly string folderId;
-        private DownloadState currentState;
-        private CancellationTokenSource cancellationTokenSource;
-        private PauseTokenSource pauseTokenSource;
-        private readonly OutlookMailItem mailItem;
-        private readonly DownloadController downloadController;
-        private readonly SolrivikUserAccount userAccount;
-        private readonly SolrivikMail solrivikMail;
-        private readonly string filePath;
-        private readonly string temporaryAttachmentPath;
-        private readonly string secuPass;
-        private readonly SolrivikFile[] solrivikFiles;
-        private int currentSegmentIndex;
-        private long totalBytesDownloaded;
-        private long totalBytes;
-        private string timeRemainingText;
-        private string attachmentPath;
-        private string errorMessage;
-        private readonly bool isAutoDownload;
-
-        public delegate void NotificationStatusChangedHandler(SolrivikDownloadNotification notification);
-
         public event NotificationStatusChangedHandler NotificationStatusChanged;
 
         public OutlookMailItem MailItem
@@ -104,16 +81,6 @@ namespace FenteVik.Models
         public bool IsAutoDownload
         {
             get { return isAutoDownload; }
-        }
-
-        public enum DownloadState
-        {
-            Unknown,
-            Error,
-            Pending,
-            Downloading,
-            Completed,
-            Cancelled
         }
 
         public SolrivikDownloadNotification(string folderId, Priority priority, DownloadController downloadController, SolrivikUserAccount userAccount, SolrivikMail solrivikMail,

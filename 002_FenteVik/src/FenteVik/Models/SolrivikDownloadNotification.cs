@@ -8,11 +8,45 @@ using FenteVik.Utils;
 using System;
 using System.Diagnostics;
 using System.Threading;
+using DownloadController = FenteVik.Controllers.DownloadController;
 
 namespace FenteVik.Models
 {
     public partial class SolrivikDownloadNotification : SolrivikNotification
     {
+        private readonly Stopwatch stopwatch;
+        private readonly string folderId;
+        private DownloadState currentState;
+        private CancellationTokenSource cancellationTokenSource;
+        private PauseTokenSource pauseTokenSource;
+        private readonly OutlookMailItem mailItem;
+        private readonly DownloadController downloadController;
+        private readonly SolrivikUserAccount userAccount;
+        private readonly SolrivikMail solrivikMail;
+        private readonly string filePath;
+        private readonly string temporaryAttachmentPath;
+        private readonly string secuPass;
+        private readonly SolrivikFile[] solrivikFiles;
+        private int currentSegmentIndex;
+        private long totalBytesDownloaded;
+        private long totalBytes;
+        private string timeRemainingText;
+        private string attachmentPath;
+        private string errorMessage;
+        private readonly bool isAutoDownload;
+
+        public delegate void NotificationStatusChangedHandler(SolrivikDownloadNotification notification);
+
+        public enum DownloadState
+        {
+            Unknown,
+            Error,
+            Pending,
+            Downloading,
+            Completed,
+            Cancelled
+        }
+
         /// <summary>
         /// Raised after every progress report and once more when the download finishes; the sender
         /// is passed as the only argument.

@@ -10,12 +10,13 @@ namespace FenteVik.UserControls
         private System.ComponentModel.IContainer components;
 
         /// <summary>
-        /// The base class receives the settings node key that stores this control's pattern. The
-        /// label is then set from localized strings.
+        /// The base class receives the panel label; the key is set here. The checkbox text is
+        /// then set from localized strings.
         /// </summary>
         public ExcludeFileNamesUserControl() :
-            base("NodeExcludeFileNames")
+            base(SOLRIVIKStrings.SettingsForm_cboExcludedFileNamesRegEx)
         {
+            SetPanelKey("NodeExcludeFileNames");
             SpecifyLabelText = SOLRIVIKStrings.SettingsForm_cboExcludedFileNamesRegEx;
             
         }

@@ -24,7 +24,7 @@ namespace FenteVik.UserControls
 
         private void InitializeComponent()
         {
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(PendingAccessDescriptorsToReleaseUserControl));
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(PendingTfaEntriesUserControl));
             this.lblText = new System.Windows.Forms.Label();
             this.btnOK = new NotificationButton();
             this.SuspendLayout();

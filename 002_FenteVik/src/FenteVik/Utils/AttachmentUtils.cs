@@ -1,3 +1,4 @@
+using WellaVia;
 using WellaVia.Outlook;
 using FenteVik.Logging;
 using FenteVik.Models;

@@ -30,7 +30,7 @@ namespace FenteVik.Utils
             return date.ToString(SOLRIVIKStrings.DateTimeFormat);
         }
 
-        public static SolrivikUserAccount SelectUserAccount(ref int expirationPeriod, string[] emailAddresses)
+        public static SolrivikUserAccount SelectUserAccount(ref int expirationPeriod, params string[] emailAddresses)
         {
 
             // Caps the caller's expiry to the account's configured maximum, and forces it to that

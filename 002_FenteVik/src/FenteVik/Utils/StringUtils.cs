@@ -8,7 +8,7 @@ namespace FenteVik.Utils
         /// which equals the original length of 12. The tail is added only if that length does not
         /// exceed the original.
         /// </summary>
-        public static string Truncate(string value, int maxLength = 10)
+        public static string Truncate(this string value, int maxLength = 10)
         {
             if (!string.IsNullOrWhiteSpace(value) && maxLength > 5 && value.Length >= maxLength)
             {

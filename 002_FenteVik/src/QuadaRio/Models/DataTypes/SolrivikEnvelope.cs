@@ -101,5 +101,6 @@ namespace QuadaRio.Models.DataTypes
     [DataContract]
     public class SolrivikUserPhoneNumberData : SolrivikEnvelope
     {
+        [DataMember(Name = "users")] public SolrivikUser[] Users { get; set; }
     }
 }

@@ -11,7 +11,6 @@ using FenteVik.Helper;
 using FenteVik.Models;
 using FenteVik.Pip.Events;
 using FenteVik.Utils;
-using FenteVik.Utils.Drawing;
 using FenteVik.Views;
 using QuadaRio.Models.DataTypes;
 using Microsoft.Office.Tools.Ribbon;
@@ -410,11 +409,11 @@ namespace FenteVik
             {
                 var outlookInspector = new WellaVia.Outlook.Inspector((Microsoft.Office.Interop.Outlook.Inspector)Context, true);
 
-                var interceptor = (SolrivikNewMailInterceptor)Globals.ThisAddIn.GetCurrentInterceptor(outlookInspector);
+                var interceptor = Globals.ThisAddIn.GetCurrentInterceptor(outlookInspector) as SolrivikNewMailInterceptor;
 
                 if (interceptor == null)
                 {
-                    interceptor = (SolrivikNewMailInterceptor)Globals.ThisAddIn.CreateInterceptorForInspector(outlookInspector);
+                    interceptor = Globals.ThisAddIn.CreateInterceptorForInspector(outlookInspector) as SolrivikNewMailInterceptor;
                 }
 
                 return interceptor;

@@ -195,7 +195,8 @@ namespace FenteVik
                 Microsoft.Office.Interop.Outlook.Inspector inspectorWrapper = (Microsoft.Office.Interop.Outlook.Inspector)this.Context;
                 // Only an Inspector context yields an interceptor; in any other context the ribbon
                 // works with a null interceptor and its buttons stay disabled.
-                return (SolrivikSentMailInterceptor)Globals.ThisAddIn.GetCurrentInterceptor(new WellaVia.Outlook.Inspector(inspectorWrapper, true));
+                var inspector = new WellaVia.Outlook.Inspector(inspectorWrapper, true);
+                return (Globals.ThisAddIn.GetCurrentInterceptor(inspector) ?? Globals.ThisAddIn.CreateInterceptorForInspector(inspector)) as SolrivikSentMailInterceptor;
             }
             return null;
         }

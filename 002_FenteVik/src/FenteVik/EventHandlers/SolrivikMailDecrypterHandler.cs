@@ -1,6 +1,5 @@
 using WellaVia.Outlook;
 using FenteVik.Helper;
-using FenteVik.Loc;
 using FenteVik.Logging;
 using FenteVik.Models;
 using FenteVik.Utils;
@@ -35,6 +34,55 @@ namespace FenteVik.EventHandlers
         private bool disposed;
 
         private const int maxLifetimeSeconds = 300;
+
+        private Items sentItems;
+        private readonly System.Threading.Timer lifetimeTimer;
+
+        public SolrivikMailDecrypterHandler(Folder folder, SolrivikMail sentSolrivikMail, SolrivikFile[] sentAttachments)
+        {
+            this.sentSolrivikMail = sentSolrivikMail;
+            this.sentAttachments = sentAttachments;
+            pendingTimers = new List<System.Windows.Forms.Timer>();
+            sentItems = folder.Items;
+            sentItems.ItemAdd += SolrivikMailDecrypter_ItemAddEventHandler;
+            // May be created off the UI thread (after the upload), so the lifetime ends on the UI thread by posting.
+            SynchronizationContext ui = Globals.ThisAddIn?.UISynchronizationContext;
+            lifetimeTimer = new System.Threading.Timer(_ =>
+            {
+                if (ui != null) ui.Post(__ => OnMaxLifetimeReached(), null);
+                else OnMaxLifetimeReached();
+            }, null, maxLifetimeSeconds * 1000, Timeout.Infinite);
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+            if (disposed)
+            {
+                return;
+            }
+            disposed = true;
+            lifetimeTimer.Dispose();
+            foreach (var timer in pendingTimers)
+            {
+                timer.Stop();
+                timer.Dispose();
+            }
+            pendingTimers.Clear();
+            if (sentItems != null)
+            {
+                try
+                {
+                    sentItems.ItemAdd -= SolrivikMailDecrypter_ItemAddEventHandler;
+                }
+                catch (Exception ex)
+                {
+                    log.Warn("Error removing Decrypt ItemAddEventHandler: " + ex.Message);
+                }
+                OutlookUtils.SafelyReleaseObject(sentItems);
+                sentItems = null;
+            }
+            SolrivikMailDecrypterFactory.RemoveSolrivikMailArchiver(this);
+        }
 
         private void DisplayDecryptErrorNotification(string subject, Exception exception)
         {

@@ -1,4 +1,3 @@
-using WellaVia.Common.Wrapper;
 using WellaVia.Outlook;
 using FenteVik.Controllers;
 using FenteVik.Helper;
@@ -22,6 +21,34 @@ namespace FenteVik.EventHandlers
         }
 
         private readonly Queue receivedEmailsQueue;
+
+        // kept for the handler's lifetime: the ItemAdd subscription lives on this collection
+        private Items inboxItems;
+
+        public SolrivikMailReceivedHandler(Folder inbox)
+        {
+            StoreID = inbox.StoreID;
+            receivedEmailsQueue = new Queue();
+            inboxItems = inbox.Items;
+            inboxItems.ItemAdd += SolrivikMailReceivedHandler_ItemAddHandler;
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+            if (inboxItems != null)
+            {
+                try
+                {
+                    inboxItems.ItemAdd -= SolrivikMailReceivedHandler_ItemAddHandler;
+                }
+                catch (Exception ex)
+                {
+                    log.Warn($"Error removing ItemAdd handler for {StoreID}: {ex.Message}");
+                }
+                OutlookUtils.SafelyReleaseObject(inboxItems);
+                inboxItems = null;
+            }
+        }
 
         public void ProcessReceivedEmailsQueued()
         {

@@ -42,8 +42,57 @@ namespace FenteVik.Views
 
         protected string lastOpenedMessage = "";
 
+        private OutlookExplorer explorer;
+        private WellaVia.Outlook.Explorer outlookExplorer;
+        // the mail of the open inline response (reply in the reading pane), if any
+        private OutlookMailItem mailItem;
+
         // Methods
         public SolrivikExplorerInterceptor() { }
+
+        public SolrivikExplorerInterceptor(WellaVia.Outlook.Explorer outlookExplorer)
+        {
+            Id = Guid.NewGuid();
+            this.outlookExplorer = outlookExplorer;
+            explorer = new OutlookExplorer(outlookExplorer);
+            explorerId = explorer.GetCOMHashCode();
+            win32WindowHndl = MessageBoxUtils.FindCurrentWindow(outlookExplorer);
+            explorer.AddSelectionChangeEventHandler(CurrentExplorer_SelectionChange);
+            explorer.AddCloseEventHandler(Explorer_Close);
+            explorer.AddInlineResponseOpenEventhandler(Explorer_InlineResponse);
+            explorer.AddInlineResponseCloseEventhandler(Explorer_InlineResponseClose);
+        }
+
+        protected virtual void RemoveHandlers()
+        {
+            Explorer_InlineResponseClose();
+            if (explorer != null)
+            {
+                explorer.RemoveSelectionChangeEventHandler(CurrentExplorer_SelectionChange);
+                explorer.RemoveCloseEventHandler(Explorer_Close);
+                explorer.RemoveInlineResponseOpenEventhandler(Explorer_InlineResponse);
+                explorer.RemoveInlineResponseCloseEventhandler(Explorer_InlineResponseClose);
+            }
+        }
+
+        private void Explorer_InlineResponse(object item)
+        {
+            Explorer_InlineResponseClose();
+            if (item is Outlook.MailItem)
+            {
+                mailItem = new OutlookMailItem(new MailItem((Outlook.MailItem)item, true));
+                mailItem.AddSendEventHandler(SolrivikExplorerInterceptor_Send);
+            }
+        }
+
+        private void Explorer_InlineResponseClose()
+        {
+            if (mailItem != null)
+            {
+                mailItem.RemoveSendEventHandler(SolrivikExplorerInterceptor_Send);
+                mailItem = null;
+            }
+        }
 
         /// <summary>
         /// Only the first selected item is considered. It is tracked only if it is a mail item

@@ -7,7 +7,6 @@ using FenteVik.Helper;
 using FenteVik.Logging;
 using FenteVik.Models;
 using FenteVik.Pip.Events;
-using FenteVik.Presenters;
 using FenteVik.Properties;
 using FenteVik.ViewModels;
 using FenteVik.Utils;
@@ -40,8 +39,26 @@ namespace FenteVik.Views
             get { return this.inspectorId; }
         }
 
+        protected OutlookMailItem mailItem;
+        protected OutlookWindowInspector inspector;
+
         protected SolrivikMailInterceptor()
         {
+        }
+
+        protected SolrivikMailInterceptor(Inspector outlookInspector, OutlookMailItem mail)
+        {
+            Id = Guid.NewGuid();
+            mailItem = mail;
+            inspector = new OutlookWindowInspector(outlookInspector);
+            inspectorId = inspector.GetCOMHashCode();
+            win32WindowHndl = outlookInspector.GetRaw() as IWin32Window;
+            inspector.AddCloseEventHandler(Inspector_Close);
+        }
+
+        protected virtual void RemoveHandlers()
+        {
+            inspector?.RemoveCloseEventHandler(Inspector_Close);
         }
 
         ~SolrivikMailInterceptor()

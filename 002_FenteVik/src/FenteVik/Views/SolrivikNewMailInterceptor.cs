@@ -1,5 +1,5 @@
 using FenteVik.Controllers;
-using FenteVik.Frontend;
+using FenteVik.Models;
 using FenteVik.Helper;
 using FenteVik.Interfaces;
 using FenteVik.Utils;
@@ -17,8 +17,28 @@ namespace FenteVik.Views
     /// </summary>
     public class SolrivikNewMailInterceptor : SolrivikMailInterceptor
     {
+        private SOLRIVIKNewMailMessageRibbon ribbon;
+
         public SolrivikNewMailInterceptor()
         {
+        }
+
+        public SolrivikNewMailInterceptor(WellaVia.Outlook.Inspector inspector, OutlookMailItem mail) : base(inspector, mail)
+        {
+            mailItem.AddSendEventHandler(ItemSendEventHandler);
+            mailItem.AddCloseEventHandler(ItemCloseEventHandler);
+            mailItem.AddAttachmentRemoveEventHandler(SOLRIVIKMailInterceptor_AttachmentRemove);
+        }
+
+        protected override void RemoveHandlers()
+        {
+            if (mailItem != null)
+            {
+                mailItem.RemoveSendEventHandler(ItemSendEventHandler);
+                mailItem.RemoveCloseEventHandler(ItemCloseEventHandler);
+                mailItem.RemoveAttachRemoveEventHandler(SOLRIVIKMailInterceptor_AttachmentRemove);
+            }
+            base.RemoveHandlers();
         }
 
         ~SolrivikNewMailInterceptor()

@@ -1,5 +1,5 @@
 using FenteVik.Controllers;
-using FenteVik.Frontend;
+using FenteVik.Models;
 using FenteVik.Pip.Events;
 using FenteVik.Utils;
 using QuadaRio.Models.DataTypes;
@@ -15,8 +15,28 @@ namespace FenteVik.Views
     /// </summary>
     public class SolrivikSentMailInterceptor : SolrivikMailInterceptor
     {
+        private SOLRIVIKSentMailMessageRibbon ribbon;
+
         public SolrivikSentMailInterceptor() 
         {
+        }
+
+        public SolrivikSentMailInterceptor(WellaVia.Outlook.Inspector inspector, OutlookMailItem mail) : base(inspector, mail)
+        {
+            mailItem.AddReplyEventHandler(ItemReplyEventHandler);
+            mailItem.AddReplyAllEventHandler(ItemReplyAllEventHandler);
+            mailItem.AddForwardEventHandler(ItemForwardEventHandler);
+        }
+
+        protected override void RemoveHandlers()
+        {
+            if (mailItem != null)
+            {
+                mailItem.RemoveReplyEventHandler(ItemReplyEventHandler);
+                mailItem.RemoveReplyAllEventHandler(ItemReplyAllEventHandler);
+                mailItem.RemoveForwardEventHandler(ItemForwardEventHandler);
+            }
+            base.RemoveHandlers();
         }
 
         /// <summary>

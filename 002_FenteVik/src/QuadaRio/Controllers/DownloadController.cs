@@ -1,20 +1,6 @@
 using QuadaRio.Utils;
 using QuadaRio.Models.DataTypes;
-using WellaVia.Models;
-using WellaVia.Utils;
-using SolleVoAddIn.Utils;
-using SolleVoAddIn2015.Encryption;
-using GraphQL;
-using GraphQL.Client;
-using HtmlAgilityPack;
 using QuadaRio.Models;
-using SolleVoAddIn2016.Controllers;
-using NLog;
-using Org.BouncyCastle.Asn1.Pkcs;
-using Org.BouncyCastle.Bcpg.OpenPgp;
-using Org.BouncyCastle.Crypto;
-using Org.BouncyCastle.Crypto.Agreement;
-using Org.BouncyCastle.Crypto.Digests;
 using RSG;
 using System;
 using System.Collections.Generic;
@@ -29,7 +15,6 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using System.Web.UI;
 using System.IO.Compression;
 
 namespace QuadaRio.Controllers
@@ -409,8 +394,8 @@ namespace QuadaRio.Controllers
 
         /// <summary>
         /// Downloads segments 0 to TotalSegments-1 in order and writes each one to the file's
-        /// stream. If any segment fails, the whole sequence restarts from segment 0, up to
-        /// maxSegmentRetries more times.
+        /// stream. A failed segment is fetched again, up to maxSegmentRetries more times in all,
+        /// and the stream is disposed at the end.
         /// </summary>
         private bool DownloadSegmentsSync(HttpClient httpClient, SolrivikFileDownload solrivikFileDownload, byte[] decryptedAESKeyBytes, PauseToken pauseToken, CancellationToken cancellationToken, int maxSegmentRetries)
         {
@@ -426,19 +411,18 @@ namespace QuadaRio.Controllers
             // Reset for each file. totalBytesDownloaded is not reset here and keeps adding up
             // across files.
             this.fileBytesDownloaded = 0;
+            // A retry goes on from the failed segment; the stream stays open until done or given up.
+            int nextSegmentIndex = 0;
 
             while (!completedSegmentDownload)
             {
 
                 try
                 {
-                    // The stream is disposed when the segments are done or when an exception
-                    // leaves this block.
-                    using (solrivikFileDownload.Stream)
                     {
                         int segmentBytesDownloaded = 0;
 
-                        for (var segmentIndex = 0; segmentIndex < solrivikFileDownload.TotalSegments; segmentIndex++)
+                        for (var segmentIndex = nextSegmentIndex; segmentIndex < solrivikFileDownload.TotalSegments; segmentIndex++)
                         {
                             // Pausing is checked only between segments. A segment already in
                             // flight always completes first.
@@ -490,6 +474,7 @@ namespace QuadaRio.Controllers
 
                                 solrivikFileDownload.Stream.Write(segmentBytes, 0, segmentBytes.Length);
                                 segmentBytesDownloaded += segmentBytes.Length;
+                                nextSegmentIndex = segmentIndex + 1;
                                 this.OnProgressUpdated(new TransferProgress(new SegmentProgress(segmentIndex, solrivikFileDownload.TotalSegments, segmentBytes.Length, segmentBytes.Length), new FileProgress(solrivikFileDownload.Name, this.fileBytesDownloaded, this.fileTotalBytes), this.totalBytesDownloaded, this.totalBytes));
                                 Log.Debug("Downloaded Segment Index: " + segmentIndex + " for file Uuid: " + solrivikFileDownload.Uuid + " file Name: " + solrivikFileDownload.Name);
                             }
@@ -517,11 +502,13 @@ namespace QuadaRio.Controllers
                     }
                     else
                     {
+                        solrivikFileDownload.Stream.Dispose();
                         throw;
                     }
                 }
             }
 
+            solrivikFileDownload.Stream.Dispose();
             return downloaded;
         }
 

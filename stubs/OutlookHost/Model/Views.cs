@@ -1,12 +1,14 @@
 // Part of the stand-in Outlook: the explorer and inspector window objects (UI-free; the forms drive them).
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows.Forms;
 using OL = Microsoft.Office.Interop.Outlook;
 
 namespace OutlookHost.Model
 {
-    public class Explorer : OL.Explorer
+    public class Explorer : OL.Explorer, IWin32Window
     {
         readonly OutlookApplication app;
         OL.ExplorerEvents_10_CloseEventHandler close;
@@ -21,6 +23,9 @@ namespace OutlookHost.Model
         public string Caption => CurrentFolder.Name + " - " + CurrentFolder.Store.DisplayName + " - Outlook";
         public Selection Selection { get; private set; } = new Selection(new MailItem[0]);
         public MailItem InlineResponseItem { get; private set; }
+        /// <summary>The form that shows this window (set by the host); the window's handle is the form's.</summary>
+        public IWin32Window Window { get; set; }
+        public IntPtr Handle => Window?.Handle ?? IntPtr.Zero;
         OL.Selection OL._Explorer.Selection => Selection;
 
         public void Activate() => app.Activate(this);
@@ -67,7 +72,7 @@ namespace OutlookHost.Model
         public IEnumerator GetEnumerator() => list.GetEnumerator();
     }
 
-    public class Inspector : OL.Inspector
+    public class Inspector : OL.Inspector, IWin32Window
     {
         readonly OutlookApplication app;
         OL.InspectorEvents_10_CloseEventHandler close;
@@ -80,6 +85,8 @@ namespace OutlookHost.Model
         }
 
         public MailItem Item { get; }
+        public IWin32Window Window { get; set; }
+        public IntPtr Handle => Window?.Handle ?? IntPtr.Zero;
         public object CurrentItem => Item;
         public string Caption => (Item.Subject.Length > 0 ? Item.Subject : "Untitled") + " - Message ("
             + (Item.BodyFormat == OL.OlBodyFormat.olFormatPlain ? "Plain Text" : "HTML") + ")";

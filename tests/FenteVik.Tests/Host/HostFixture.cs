@@ -20,9 +20,13 @@ namespace FenteVik.Tests.Host
     /// is a singleton and Mono's WinForms keeps to one UI thread, so the host runs its message loop on a thread of its
     /// own and tests reach it through On (wait for the result) and Post (for clicks that may open a modal dialog).
     /// </summary>
-    public sealed class HostFixture : IDisposable
+    public sealed partial class HostFixture : IDisposable
     {
-        public const string Me = "you@example.test", Other = "other@example.test", Password = "secret";
+        public const string Me = "you@example.test", Other = "other@example.test", Reader = "reader@example.test", Password = "secret";
+        // The server's users: Reader must accept a download disclaimer; the others need a login disclaimer, an e-mail
+        // verification code or an authenticator code, or make new recipients confirm by TFA.
+        public static readonly string[] Users = { Me + " submitbox", Other, Reader + " dldisclaimer", "disclaimer@example.test disclaimer",
+            "verify@example.test verify", "tfa@example.test tfa=123456", "tfasender@example.test tfanew" };
         public string ServerUrl { get; }
         public string Home { get; }
         public HostSession Session { get; private set; }
@@ -40,7 +44,7 @@ namespace FenteVik.Tests.Host
             int port = FreePort();
             ServerUrl = "http://127.0.0.1:" + port;
             string users = Path.Combine(Home, "users.txt");
-            File.WriteAllLines(users, new[] { Me + " " + Password + " submitbox", Other + " " + Password });
+            File.WriteAllLines(users, Users.Select(u => u.Split(' ')[0] + " " + Password + u.Substring(u.Split(' ')[0].Length)));
             string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SolrivikServer.exe");
             server = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" --port " + port + " --users \"" + users + "\"")
             { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
@@ -54,7 +58,7 @@ namespace FenteVik.Tests.Host
             var started = new ManualResetEventSlim();
             ui = new Thread(() =>
             {
-                try { Session = HostSession.Start("--account", Me + "=You", "--account", Other + "=Other"); }
+                try { Session = HostSession.Start("--account", Me + "=You", "--account", Other + "=Other", "--account", Reader + "=Reader"); }
                 catch (Exception e) { failure = e; }
                 started.Set();
                 if (failure == null) Application.Run();

@@ -795,6 +795,7 @@ namespace FenteVik
         {
             SOLRIVIKExplorerRibbon.DisableAll();
             SOLRIVIKNewMailMessageRibbon.DisableAll();
+            SOLRIVIKSentMailMessageRibbon.DisableAll();
             InvalidateUI();
         }
 
@@ -996,6 +997,9 @@ namespace FenteVik
             if (interceptor == null)
             {
                 interceptor = CreateInterceptorForExplorer(explorer);
+                // The new interceptor keeps the wrapper and releases it when its explorer closes.
+                if (interceptor != null)
+                    explorer = null;
             }
             if (interceptor != null)
             {

@@ -1,5 +1,9 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using FenteVik.Forms;
+using FenteVik.Helper;
 using FenteVik.Tests.Host;
 using FenteVik.Views;
 using Xunit;
@@ -12,20 +16,94 @@ namespace FenteVik.Tests.Jobs
     {
         readonly HostFixture f;
         public StartTests(HostFixture f) { this.f = f; }
+        ThisAddIn AddIn => (ThisAddIn)f.Session.AddIn;
 
         [Fact]
         public void AddInInitialisesOnStartup()
         {
-            var addIn = (ThisAddIn)f.Session.AddIn;
+            var app = f.Session.Application;
             f.On(() =>
             {
-                Assert.True(HostFixture.Field<bool>(addIn, "addInInitialized"));
-                Assert.NotNull(HostFixture.Field<NotificationForm>(addIn, "frmNotifications"));
-                Assert.Single(HostFixture.Field<List<SolrivikExplorerInterceptor>>(addIn, "explorerInterceptorsList"));
-                Assert.Same(addIn, Globals.ThisAddIn);
+                Assert.True(AddIn.IsAddInInitialized);
+                Assert.Same(AddIn, Globals.ThisAddIn);
+                Assert.True(HostFixture.Field<NotificationForm>(AddIn, "frmNotifications").IsHandleCreated);
+                var explorer = Assert.Single(HostFixture.Field<List<SolrivikExplorerInterceptor>>(AddIn, "explorerInterceptorsList"));
+                Assert.Equal(f.Session.Explorer.Explorer.GetHashCode(), explorer.ExplorerId);
+                Assert.Same(f.Session.Explorer.Ribbons.Single(), explorer.Explorer.Ribbon);
                 Assert.True(f.Session.Explorer.FindControl("btnLogin").Visible);
+                foreach (var (source, e) in new (object, string)[] { (app, "startup"), (app, "quit"), (app.Inspectors, "NewInspector"), (app.Explorers, "NewExplorer") })
+                    Assert.Contains(AddIn, HostFixture.Field<Delegate>(source, e).GetInvocationList().Select(d => d.Target));
+                // Office's UI language (LanguageID 1033), kept as the selected one; log level Info (no debug flag)
+                Assert.Equal("en-US", SOLRIVIKStrings.Culture.Name);
+                Assert.Equal("en-US", ApplicationSettings.Default.SelectedLanguage);
+                Assert.False(ThisAddIn.log.IsDebugEnabled);
             });
             Assert.Empty(f.Session.Errors);
+        }
+
+        [Theory]
+        [InlineData("de-DE", 1033, "de-DE")] // the selected language wins
+        [InlineData("", 1031, "de-DE")]      // none selected: Office's
+        [InlineData("fr-FR", 3079, "de-DE")] // not supported: Office's de-AT falls back to de-DE
+        [InlineData("", 1036, "en-US")]      // any other Office language: en-US
+        public void UiLanguageFollowsTheSelectedOrOfficeLanguage(string selected, int office, string expected)
+        {
+            try
+            {
+                f.On(() => SetUILanguage(selected, office));
+                Assert.Equal(expected, f.On(() => SOLRIVIKStrings.Culture.Name));
+                Assert.Equal(expected, ApplicationSettings.Default.SelectedLanguage);
+            }
+            finally { f.On(() => SetUILanguage("en-US", 1033)); }
+        }
+
+        void SetUILanguage(string selected, int office)
+        {
+            ApplicationSettings.Default.SelectedLanguage = selected;
+            f.Session.Application.LanguageID = office;
+            HostFixture.Run(AddIn, "SetUILanguage");
+        }
+
+        [Theory]
+        [InlineData(" LogLevelDebug ", false)]
+        [InlineData(null, true)]
+        public void DebugLogLevelFromTheEnvironmentOrDebugMode(string flag, bool debugMode)
+        {
+            try
+            {
+                Environment.SetEnvironmentVariable("SOLRIVIK_OUTLOOK_ADDIN_DEBUG", flag);
+                ApplicationSettings.Default.DebugMode = debugMode;
+                f.On(() => AddIn.InitializeLogginglevel());
+                Assert.True(ThisAddIn.log.IsDebugEnabled);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("SOLRIVIK_OUTLOOK_ADDIN_DEBUG", null);
+                ApplicationSettings.Default.DebugMode = false;
+                foreach (var rule in NLog.LogManager.Configuration.LoggingRules) rule.DisableLoggingForLevels(NLog.LogLevel.Trace, NLog.LogLevel.Debug);
+                NLog.LogManager.ReconfigExistingLoggers();
+            }
+        }
+
+        [Fact]
+        public void SendButtonTextComesFromDefaultButtonTextXml()
+        {
+            string file = ConfigurationHelper.GetUserConfigDirectory() + "defaultbuttontext.xml";
+            File.WriteAllText(file, "<DefaultButtonText><Languages><Language Name='en-US'><ButtonTexts><TextDescription Name='SendButton'>"
+                + "<Text>Send sealed</Text><Description>Sealed by Solrivik</Description></TextDescription></ButtonTexts></Language></Languages></DefaultButtonText>");
+            try
+            {
+                f.On(() => HostFixture.Run(AddIn, "GetCustomButtonText"));
+                var w = f.On(() => f.Session.NewMail());
+                var button = (Microsoft.Office.Tools.Ribbon.RibbonButton)f.On(() => w.FindControl("btnSendWithSOLRIVIK"));
+                Assert.Equal(("Send sealed", "Sealed by Solrivik"), f.On(() => (button.Label, button.ScreenTip)));
+                f.On(() => w.Inspector.Close(Microsoft.Office.Interop.Outlook.OlInspectorClose.olDiscard));
+            }
+            finally
+            {
+                File.Delete(file);
+                f.On(() => HostFixture.Run(AddIn, "GetCustomButtonText"));
+            }
         }
     }
 }

@@ -91,6 +91,8 @@ namespace QuadaRio.Controllers
         /// </summary>
         private static IPromise<T> Run<T>(Func<T> work, CancellationToken cancellationToken)
         {
+            // A running background task (the Solrivik connection) until settled: Outlook's Quit waits for it.
+            FenteVik.Utils.ExecutionUtils.BeginTask();
             return new Promise<T>((resolve, reject) => Task.Factory.StartNew(() =>
             {
                 T result;
@@ -106,7 +108,7 @@ namespace QuadaRio.Controllers
                     return;
                 }
                 resolve(result);
-            }, TaskCreationOptions.LongRunning));
+            }, TaskCreationOptions.LongRunning).ContinueWith(task => FenteVik.Utils.ExecutionUtils.EndTask()));
         }
 
         private static IPromise<T> Authorised<T>(HttpClient client, CancellationToken cancellationToken, Func<T> work)

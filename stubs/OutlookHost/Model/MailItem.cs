@@ -16,7 +16,7 @@ namespace OutlookHost.Model
         readonly OutlookApplication app;
         string subject = "", html = HtmlText.Wrap(""), body = "";
         OL.OlBodyFormat format = OL.OlBodyFormat.olFormatHTML;
-        bool received;
+        bool received, deleted;
         Account account;
         Folder sentFolder;
         OL.ItemEvents_10_OpenEventHandler open;
@@ -79,6 +79,7 @@ namespace OutlookHost.Model
 
         public void Save()
         {
+            if (deleted) throw HostUtil.Err("The item has been moved or deleted.");
             if (EntryID.Length == 0) EntryID = app.Register(this);
             if (!Parent.Items.List.Contains(this)) Parent.Items.Add(this);
             Saved = true;
@@ -86,6 +87,7 @@ namespace OutlookHost.Model
 
         public void Delete()
         {
+            deleted = true;
             foreach (var i in app.Inspectors.List.Where(i => i.Item == this).ToList()) i.Remove();
             Parent.Items.List.Remove(this);
             app.ById.Remove(EntryID);

@@ -235,6 +235,12 @@ namespace SolrivikServer
                 return D("code", 200, "events_ingested", Arr(((Dictionary<string, object>)ev)["events"]).Count());
             }
             if (R("GET amplitude/events")) return amplitudeEvents;
+            // Tests switch boolean client-config flags (security levels, SecuPass) at run time; new sessions get them.
+            if (R("POST test/client-config"))
+            {
+                foreach (var kv in Obj(body).Where(kv => kv.Value is bool && config.ContainsKey(kv.Key)).ToList()) config[kv.Key] = kv.Value;
+                return config;
+            }
             if (R("GET test/last-code")) return FindUser(q["user"])?.Code ?? throw new ApiError(404, "NotFoundException", "No code was sent to " + q["user"]);
             if (R("GET api/2/info")) return D("version", Version);
             if (R("GET api/2/profile")) return D("profile", D("samlLoginUrl", samlUser == null ? null : "saml/login"));

@@ -198,7 +198,7 @@ namespace FenteVik.Helper
                         //Check setting type
                         if (settingValue.Property.PropertyType != typeof(StringCollection))
                         {
-                            settingValue.PropertyValue = Convert.ChangeType(settingNode.InnerXml, settingValue.Property.PropertyType);
+                            settingValue.PropertyValue = Convert.ChangeType(settingNode.InnerText, settingValue.Property.PropertyType);
                         }
                         else
                         {
@@ -252,7 +252,7 @@ namespace FenteVik.Helper
                     if (settingValue.Property.PropertyType != typeof(StringCollection))
                     {
                         // Converts the whole thing to an XML string. 
-                        valueNode.InnerXml = settingValue.PropertyValue.ToString();
+                        valueNode.InnerText = settingValue.PropertyValue.ToString();
                     }
                     else
                     {

@@ -1,0 +1,119 @@
+using System;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using FenteVik.Forms;
+using FenteVik.Tests.Host;
+using OutlookHost.Windows;
+using Xunit;
+using static FenteVik.Tests.Host.HostFixture;
+
+namespace FenteVik.Tests.Jobs
+{
+    // J8: Submitbox settings from the explorer ribbon; J14: Submitbox link and ticket button in a draft, resolved at send.
+    [Collection("host")]
+    public class SubmitboxTests
+    {
+        const string Created = "POST /api/2/submit-ticket-process -> 200";
+        readonly HostFixture f;
+        public SubmitboxTests(HostFixture f) { this.f = f; }
+
+        void SaveSubmitbox(string name = null)
+        {
+            var form = f.OpenFromExplorer<SubmitboxSettingsForm>("btnSubmitBox");
+            f.On(() =>
+            {
+                if (name != null) Field<TextBox>(form, "txtName").Text = name;
+                Field<CheckBox>(form, "chkActive").Checked = true;
+                if (name != null) Assert.Equal(f.ServerUrl + "/submit/" + name, Field<TextBox>(form, "txtUrl").Text);
+                Field<Button>(form, "btnSave").PerformClick();
+            });
+            f.WaitFor(() => !form.Visible, 10000, "the Submitbox dialog to close");
+        }
+
+        ComposeWindow Draft(string to)
+        {
+            var w = f.On(() => f.Session.NewMail());
+            f.On(() =>
+            {
+                w.Item.Recipients.Add(to);
+                w.Item.Subject = "Your documents";
+                w.Item.Body = "Please upload them.";
+                f.Session.Click(w, "btnInsertSubmitboxTicketLink");
+            });
+            return w;
+        }
+
+        int Tickets() => Regex.Matches(f.ServerLog.ToString(), Created).Count;
+
+        [Fact]
+        public void SubmitboxSettingsAreSavedOnTheServer()
+        {
+            f.LogIn();
+            string name = "portal" + Environment.TickCount % 100000;
+            SaveSubmitbox(name);
+            string box = f.AsUser("api/2/user/submitbox");
+            Assert.Contains("\"name\":\"" + name + "\"", box);
+            Assert.Contains("\"enabled\":true", box);
+        }
+
+        [Fact]
+        public void SubmitboxIsOfferedOnlyToUsersWhoseRoleAllowsIt()
+        {
+            try
+            {
+                f.LogOut();
+                f.LogIn(Other);
+                Assert.False(f.On(() => f.Session.Explorer.FindControl("btnSubmitBox").Visible));
+            }
+            finally
+            {
+                f.LogOut();
+                f.LogIn();
+            }
+            Assert.True(f.On(() => f.Session.Explorer.FindControl("btnSubmitBox").Visible));
+        }
+
+        [Fact]
+        public void LinkAndTicketButtonAreResolvedAtSend()
+        {
+            f.LogIn();
+            SaveSubmitbox();
+            int tickets = Tickets();
+            var w = Draft(Other);
+            var item = w.Item;
+            f.On(() => f.Session.Click(w, "btnInsertSubmitboxLink"));
+            f.Post(() => f.Session.Click(w, "btnSendWithSOLRIVIK"));
+            f.WaitFor(() => item.Sent, 30000, "the mail to be sent");
+            string html = f.On(() => item.HTMLBody);
+            Assert.Contains("href=\"" + f.ServerUrl + "/submit/", html);
+            Assert.Matches("href=\"" + Regex.Escape(f.ServerUrl) + "/submit-ticket/[0-9a-f-]{36}\"", html);
+            Assert.Equal(tickets + 1, Tickets());
+        }
+
+        // Every ticket button must name a recipient of the mail: otherwise the send stops with a message.
+        [Fact]
+        public void TicketForARecipientNoLongerAddressedStopsTheSend()
+        {
+            f.LogIn();
+            SaveSubmitbox();
+            int tickets = Tickets();
+            var w = Draft(Other);
+            try
+            {
+                f.On(() =>
+                {
+                    w.Item.Recipients.Remove(1);
+                    w.Item.Recipients.Add(Reader);
+                });
+                f.Post(() => f.Session.Click(w, "btnSendWithSOLRIVIK"));
+                f.AnswerMessageBox();
+                Assert.False(f.On(() => w.Item.Sent));
+                Assert.Equal(tickets, Tickets());
+            }
+            finally
+            {
+                f.On(() => w.Close());
+            }
+        }
+    }
+}

@@ -3,6 +3,8 @@
 // Usage: SolrivikServer.exe --port 8642 --users users.txt [--saml-user ADDRESS] [--secupass-policy REGEX] [--no-pip]
 // Users file, one line per user: "address password [options]", options (space or comma separated): disclaimer, verify,
 // tfa=CODE, submitbox, tfanew (new recipients need TFA entries), dldisclaimer (download disclaimer). '#' starts a comment.
+// Test hooks: POST test/users with "address password [options]" adds a user; POST test/version with "4.40.0" sets the
+// version api/2/info reports; POST test/secupass-policy with a regex (or nothing) sets the SecuPass policy.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -53,7 +55,7 @@ namespace SolrivikServer
 
     static class Program
     {
-        const string Version = "4.45.0";
+        static string Version = "4.45.0";
         const string LoginDisclaimer = "By signing in you accept the terms of use of this Solrivik server.";
         const string DownloadDisclaimer = "The files of this delivery may only be used for the purpose they were sent for.";
         static readonly object sync = new object();
@@ -236,6 +238,14 @@ namespace SolrivikServer
             }
             if (R("GET amplitude/events")) return amplitudeEvents;
             if (R("GET test/last-code")) return FindUser(q["user"])?.Code ?? throw new ApiError(404, "NotFoundException", "No code was sent to " + q["user"]);
+            if (R("POST test/users"))
+            {
+                string[] t = Encoding.UTF8.GetString(body).Split(' ');
+                users[t[0]] = new User { Email = t[0], Password = t[1], Options = new HashSet<string>(t.Skip(2)) };
+                return null;
+            }
+            if (R("POST test/version")) return Version = Encoding.UTF8.GetString(body);
+            if (R("POST test/secupass-policy")) return config["secuPassPolicyRegex"] = policy = body.Length == 0 ? null : Encoding.UTF8.GetString(body);
             if (R("GET api/2/info")) return D("version", Version);
             if (R("GET api/2/profile")) return D("profile", D("samlLoginUrl", samlUser == null ? null : "saml/login"));
             if (R("POST api/2/account-verification"))

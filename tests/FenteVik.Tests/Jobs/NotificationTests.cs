@@ -1,10 +1,12 @@
 using System.Linq;
-using System.Windows.Forms;
 using FenteVik.Controllers;
 using FenteVik.Forms;
+using FenteVik.Helper;
 using FenteVik.Models;
 using FenteVik.Tests.Host;
 using FenteVik.UserControls;
+using Microsoft.Office.Tools.Ribbon;
+using QuadaRio.Models.DataTypes;
 using Xunit;
 
 namespace FenteVik.Tests.Jobs
@@ -16,26 +18,120 @@ namespace FenteVik.Tests.Jobs
         readonly HostFixture f;
         public NotificationTests(HostFixture f) { this.f = f; }
 
+        static Interfaces.IClientContextControllerSession Session => SessionController.PrimarySolrivikUserAccount.CurrentClientContextSession;
         NotificationForm Window => f.On(() => Globals.ThisAddIn.GetNotificationsForm());
+        T Shown<T>() where T : NotificationBaseUserControl => f.WaitFor(() => HostFixture.AllControls(Window).OfType<T>().FirstOrDefault(c => c.Visible), 20000, typeof(T).Name);
+        string ButtonLabel => f.On(() => f.Session.Explorer.FindControl("btnNotifications").Label);
+        int PendingTfa => HostFixture.Await(f.On(() => Session.GetSessionUsersTfaRecipients())).Users.Length;
+
+        // The same user sends to a new recipient from another client (the server's web app): nothing in the add-in
+        // hears of it.
+        void SendElsewhere(string recipient)
+        {
+            var mail = HostFixture.Await(f.On(() => Session.RegisterMail(new SolrivikMail { Subject = "web", BccRecipients = new[] { recipient }, SecurityLevel = 10 }, out _))).Mail;
+            HostFixture.Await(f.On(() => Session.SendMail(mail.Uuid)));
+        }
 
         [Fact]
         public void WindowListsTheNotificationsAndThePollChecksAgain()
         {
-            string user = f.NewUser();
-            f.LogInAs(user);
+            string user = f.NewUser("tfanew");
+            f.On(() => ApplicationSettings.Default.SessionPollIntervalSecs = 1);
             try
             {
-                var control = f.WaitFor(() => HostFixture.AllControls(Window).OfType<SecuPassNotSetUserControl>().FirstOrDefault(c => c.Visible), 20000, "SecuPass notification");
+                f.LogInAs(user);
+                Shown<SecuPassNotSetUserControl>();
                 Assert.True(f.On(() => Window.Visible));
                 f.On(() => f.Session.Click(f.Session.Explorer, "btnNotifications"));
                 Assert.False(f.On(() => Window.Visible));
                 f.On(() => f.Session.Click(f.Session.Explorer, "btnNotifications"));
                 Assert.True(f.On(() => Window.Visible));
-                Assert.Contains("(1)", f.On(() => f.Session.Explorer.FindControl("btnNotifications").Label));
+                Assert.Equal(string.Format(SOLRIVIKStrings.SolrivikMenuShowNotifications, 1), ButtonLabel);
+
+                SendElsewhere("new-" + user);
+                Shown<PendingTfaEntriesUserControl>();
+                Assert.Equal(string.Format(SOLRIVIKStrings.SolrivikMenuShowNotifications, 2), ButtonLabel);
             }
             finally
             {
-                f.LogInAs(HostFixture.Me);
+                f.On(() => ApplicationSettings.Default.SessionPollIntervalSecs = 300);
+                f.LogInAsMeRemoving(user);
+            }
+        }
+
+        [Fact]
+        public void PendingTfaRecipientsAreConfirmedFromTheNotification()
+        {
+            string user = f.NewUser("tfanew");
+            f.LogInAs(user);
+            try
+            {
+                SendElsewhere("new-" + user);
+                Assert.Equal(1, PendingTfa);
+                f.LogInAs(user);
+                var note = Shown<PendingTfaEntriesUserControl>();
+                f.On(() => HostFixture.ClickControl(HostFixture.Field<System.Windows.Forms.Control>(note, "btnOK")));
+                f.WaitFor(() => NotificationsController.Instance.GetNotifications(SolrivikNotification.NotificationType.PendingTfaEntries).Count == 0, 20000, "TFA notification removed");
+                Assert.Equal(0, PendingTfa);
+                Assert.Contains("PUT /api/2/user/tfa-recipients -> 204", f.ServerLog.ToString());
+            }
+            finally
+            {
+                f.LogInAsMeRemoving(user);
+            }
+        }
+
+        // After a send from the add-in at a level above 1, the mail's new recipients are looked up and confirmed;
+        // at level 1 they are left pending. (The primary account sends: the sender you@ may have an account too.)
+        [Theory]
+        [InlineData(1, 1)]
+        [InlineData(2, 0)]
+        public void SendConfirmsNewRecipientsAboveLevel1(int level, int pendingAfter)
+        {
+            string user = f.NewUser("tfanew");
+            f.On(() => ApplicationSettings.Default.AutoSelectSolrivikAccount = false);
+            f.LogInAs(user);
+            try
+            {
+                var mail = f.On(() => f.Session.NewMail());
+                f.On(() =>
+                {
+                    mail.Item.Recipients.Add("new-" + user, 1);
+                    mail.Item.Subject = "to a new recipient";
+                    var levels = (RibbonDropDown)mail.FindControl("ddlSecurityLevel");
+                    levels.PerformSelect(levels.Items.First(i => (int)i.Tag == level));
+                });
+                f.Post(() => f.Session.Click(mail, "btnSendWithSOLRIVIK"));
+                f.WaitFor(() => mail.IsDisposed, 20000, "send");
+                HostFixture.WaitUntil(() => PendingTfa == pendingAfter, 20000, "confirmation");
+            }
+            finally
+            {
+                f.On(() => ApplicationSettings.Default.AutoSelectSolrivikAccount = true);
+                f.LogInAsMeRemoving(user);
+            }
+        }
+
+        // High pops the window up, Low only lists and counts the notification, None is not even counted.
+        [Theory]
+        [InlineData(SolrivikNotification.Priority.High, 1, true)]
+        [InlineData(SolrivikNotification.Priority.Low, 1, false)]
+        [InlineData(SolrivikNotification.Priority.None, 0, false)]
+        public void PriorityDecidesWhetherTheWindowPopsUp(SolrivikNotification.Priority priority, int counted, bool popsUp)
+        {
+            string user = f.NewUser();
+            f.On(() => ApplicationSettings.Default.NotificationSecuPassMissingPriority = priority);
+            try
+            {
+                f.LogInAs(user);
+                f.WaitFor(() => HostFixture.AllControls(Window).OfType<SecuPassNotSetUserControl>().FirstOrDefault(), 20000, "notification");
+                f.WaitFor(() => ButtonLabel == string.Format(SOLRIVIKStrings.SolrivikMenuShowNotifications, counted), 10000, "count");
+                Assert.Equal(popsUp, f.On(() => Window.Visible));
+            }
+            finally
+            {
+                f.On(() => ApplicationSettings.Default.NotificationSecuPassMissingPriority = SolrivikNotification.Priority.High);
+                f.LogInAsMeRemoving(user);
             }
         }
     }

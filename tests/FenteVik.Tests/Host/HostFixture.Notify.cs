@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using FenteVik.Controllers;
+using Microsoft.Office.Tools.Ribbon;
 
 namespace FenteVik.Tests.Host
 {
@@ -44,6 +45,21 @@ namespace FenteVik.Tests.Host
                 var account = Helper.SolrivikAccountsProvider.SolrivikAccounts.FindSolrivikUserAccount(ServerUrl, user, false);
                 if (account != null) AuthorizationController.Instance.RemoveSolrivikUserAccount(account);
             });
+        }
+
+        /// <summary>Writes a mail to recipient in a new compose window and sends it with the compose ribbon's button at that level.</summary>
+        public void SendWithSolrivik(string recipient, int level)
+        {
+            var mail = On(() => Session.NewMail());
+            On(() =>
+            {
+                mail.Item.Recipients.Add(recipient, 1);
+                mail.Item.Subject = "to " + recipient;
+                var levels = (RibbonDropDown)mail.FindControl("ddlSecurityLevel");
+                levels.PerformSelect(levels.Items.First(i => (int)i.Tag == level));
+            });
+            Post(() => Session.Click(mail, "btnSendWithSOLRIVIK"));
+            WaitFor(() => mail.IsDisposed, 20000, "send");
         }
 
         /// <summary>A click on a control that is no Button (the notification buttons).</summary>

@@ -5,7 +5,6 @@ using FenteVik.Helper;
 using FenteVik.Models;
 using FenteVik.Tests.Host;
 using FenteVik.UserControls;
-using Microsoft.Office.Tools.Ribbon;
 using QuadaRio.Models.DataTypes;
 using Xunit;
 
@@ -93,16 +92,7 @@ namespace FenteVik.Tests.Jobs
             f.LogInAs(user);
             try
             {
-                var mail = f.On(() => f.Session.NewMail());
-                f.On(() =>
-                {
-                    mail.Item.Recipients.Add("new-" + user, 1);
-                    mail.Item.Subject = "to a new recipient";
-                    var levels = (RibbonDropDown)mail.FindControl("ddlSecurityLevel");
-                    levels.PerformSelect(levels.Items.First(i => (int)i.Tag == level));
-                });
-                f.Post(() => f.Session.Click(mail, "btnSendWithSOLRIVIK"));
-                f.WaitFor(() => mail.IsDisposed, 20000, "send");
+                f.SendWithSolrivik("new-" + user, level);
                 HostFixture.WaitUntil(() => PendingTfa == pendingAfter, 20000, "confirmation");
             }
             finally

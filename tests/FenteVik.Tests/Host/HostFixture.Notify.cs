@@ -67,12 +67,6 @@ namespace FenteVik.Tests.Host
             typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, new object[] { EventArgs.Empty });
 
         /// <summary>AnswerMessageBox, with the message text Mono's message box paints itself.</summary>
-        public string AnswerMessage(DialogResult answer = DialogResult.OK)
-        {
-            Form box = WaitFor(() => Application.OpenForms.Cast<Form>().FirstOrDefault(b => b.Visible && b.GetType().Name == "MessageBoxForm"), 30000, "message box");
-            return On(() => Field<string>(box, "msgbox_text")) + " " + AnswerMessageBox(answer);
-        }
-
         public string AddInLog()
         {
             using (var s = new FileStream(Path.Combine(Home, "SOLRIVIK", "Outlook Add-In", "Logs", "solrivik-outlook-addin.log"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete))

@@ -99,7 +99,7 @@ namespace FenteVik.Tests.Host
             Form box = WaitFor(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm"), timeoutMs, "message box");
             return On(() =>
             {
-                string text = string.Join(" ", AllControls(box).OfType<Label>().Select(l => l.Text).Concat(new[] { box.Text }));
+                string text = Field<string>(box, "msgbox_text") + " " + box.Text;
                 box.DialogResult = answer;
                 box.Close();
                 return text;

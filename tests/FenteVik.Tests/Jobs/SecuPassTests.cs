@@ -76,7 +76,7 @@ namespace FenteVik.Tests.Jobs
                 f.LogInAs(user);
                 f.Post(() => f.Session.Click(f.Session.Explorer, "btnSecuPass"));
                 var form = Fill<RegisterSecuPassForm>(null, "weak");
-                Assert.Contains("The SecuPass has to match ^.{10,}$", f.AnswerMessage());
+                Assert.Contains("The SecuPass has to match ^.{10,}$", f.AnswerMessageBox());
                 Assert.False(Opens("weak"));
                 Fill<RegisterSecuPassForm>(null, "strong-enough");
                 f.WaitFor(() => form.IsDisposed, 20000, "registration");
@@ -108,10 +108,10 @@ namespace FenteVik.Tests.Jobs
                 Assert.True(HostFixture.Await(f.On(() => Session.GrantAccessToMailMessage(mail.Uuid, key, new string[0]))));
                 f.Post(() => f.Session.Click(f.Session.Explorer, "btnSecuPass"));
                 var form = Fill<ChangeSecuPassForm>("wrong-one", "second-one");
-                Assert.Contains(SOLRIVIKStrings.SecuPassException, f.AnswerMessage());
+                Assert.Contains(SOLRIVIKStrings.SecuPassException, f.AnswerMessageBox());
                 Assert.True(Opens("first-one"));
                 Fill<ChangeSecuPassForm>("first-one", "second-one");
-                Assert.Contains(SOLRIVIKStrings.ChangeSecuPassProgressBarDialog_StatusSuccess, f.AnswerMessage());
+                Assert.Contains(SOLRIVIKStrings.ChangeSecuPassProgressBarDialog_StatusSuccess, f.AnswerMessageBox());
                 f.WaitFor(() => form.IsDisposed, 20000, "change");
                 Assert.False(Opens("first-one"));
                 Assert.Equal("hidden text", HostFixture.Await(f.On(() => Session.DecryptMail(mail, "second-one"))).DecryptedBody);

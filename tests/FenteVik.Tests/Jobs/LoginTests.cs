@@ -64,6 +64,7 @@ namespace FenteVik.Tests.Jobs
         [Fact]
         public void ASessionEndedOnTheServerIsRenewedAfterThe401()
         {
+            f.LogOut(); // a new session, whose Submitbox is not cached yet
             f.LogIn();
             // The server forgets the session behind the add-in's back.
             var http = HostFixture.Field<HttpClient>(f.On(() => SessionController.PrimarySolrivikUserAccount.CurrentClientContextSession), "httpClient");

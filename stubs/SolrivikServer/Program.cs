@@ -394,9 +394,11 @@ namespace SolrivikServer
             }
             if (R("POST api/2/(mail|delivery)/([^/]+)/forward"))
             {
-                Mail m = g[0] == "mail" ? Readable(g[1], u) : ByDelivery(g[1], u);
-                if (!m.Sent) throw new ApiError(409, "ValidationException", "Only a sent mail can be forwarded.");
                 string[] recipients = Strs(Obj(body), "recipients");
+                // Anyone may have a level-1 mail forwarded to himself; other forwards need a reader.
+                Mail m = g[0] == "delivery" ? ByDelivery(g[1], u) : mails.TryGetValue(g[1], out Mail open) && (int)open.Data["securityLevel"] == 0
+                    && recipients.Length > 0 && recipients.All(r => Is(r, u)) ? open : Readable(g[1], u);
+                if (!m.Sent) throw new ApiError(409, "ValidationException", "Only a sent mail can be forwarded.");
                 if (recipients.Length == 0) throw new ApiError(400, "EmailValidationException", "No recipients to forward to.");
                 m.Data["bccRecipients"] = ((string[])m.Data["bccRecipients"]).Union(recipients, StringComparer.OrdinalIgnoreCase).ToArray();
                 foreach (string r in recipients) AddRecipient(m, r);

@@ -14,7 +14,7 @@ namespace FenteVik.Tests.Host
         // The SecuPass every user sets when asked.
         public const string UserSecuPass = "Secu-Pass-1";
 
-        public string NewFile(string name)
+        public string TextFile(string name)
         {
             string path = Path.Combine(Directory.CreateDirectory(Path.Combine(Home, "files", Guid.NewGuid().ToString("N"))).FullName, name);
             File.WriteAllText(path, "content of " + name);
@@ -23,12 +23,6 @@ namespace FenteVik.Tests.Host
 
         public Folder Inbox(string address) => On(() => Enumerable.Range(1, Session.Application.Session.Accounts.Count)
             .Select(i => Session.Application.Session.Accounts[i]).First(a => a.SmtpAddress == address).Store.Inbox);
-
-        public void LogOut()
-        {
-            if (On(() => AuthorizationController.Instance.IsLoggedIn)) On(() => Session.Click(Session.Explorer, "btnLogin"));
-            WaitFor(() => !AuthorizationController.Instance.IsLoggedIn, 10000, "logout");
-        }
 
         public void Become(string user)
         {

@@ -52,7 +52,7 @@ namespace FenteVik.Tests.Jobs
             f.Become(Other);
             f.EnsureSecuPass();
             f.Become(Me);
-            var mail = f.SendSecure(Other, subject, level, files.Select(f.NewFile).ToArray());
+            var mail = f.SendSecure(Other, subject, level, files.Select(f.TextFile).ToArray());
             if (user == Reader) mail = Forward(mail, Reader);
             f.Become(user);
             return Open(mail);
@@ -102,7 +102,7 @@ namespace FenteVik.Tests.Jobs
         {
             AutoArchive();
             f.Become(Me);
-            var mail = f.SendSecure(Me, "Archive me", 2, f.NewFile("d.txt"));
+            var mail = f.SendSecure(Me, "Archive me", 2, f.TextFile("d.txt"));
             Assert.Equal("content of d.txt", Archived(mail));
             Assert.Equal("content of d.txt", Content("d.txt"));
         }
@@ -112,7 +112,7 @@ namespace FenteVik.Tests.Jobs
         public void MailArrivingWhileLoggedOutIsArchivedAfterLogin()
         {
             f.Become(Me);
-            var sent = f.SendSecure(Other, "Later", 2, f.NewFile("h.txt"));
+            var sent = f.SendSecure(Other, "Later", 2, f.TextFile("h.txt"));
             f.LogOut();
             AutoArchive();
             var mail = Forward(sent, Me);
@@ -126,7 +126,7 @@ namespace FenteVik.Tests.Jobs
         public void PendingMailIsReleasedOnceTheRecipientSetsASecuPass()
         {
             f.Become(Me);
-            var mail = f.SendSecure(Reader, "Pending", 3, f.NewFile("e.txt"));
+            var mail = f.SendSecure(Reader, "Pending", 3, f.TextFile("e.txt"));
             f.Become(Reader);
             var pending = f.WaitFor(() => Notice<PendingAccessDescriptorsToReleaseUserControl>());
             f.Post(() => Press(Field<Control>(f.WaitFor(() => Notice<SecuPassNotSetUserControl>()), "buttonDo")));

@@ -20,5 +20,16 @@ namespace FenteVik.Tests
             Assert.Equal(pem, Encoding.UTF8.GetString(opened));
             Assert.ThrowsAny<InvalidCipherTextException>(() => CryptographyUtils.Aes.DecryptPrivateKeyWithCBCPKCS7Padding(CryptographyUtils.Aes.DeriveKeyUsingPBKDF2SHA1("wrong pass", salt), wrapped));
         }
+
+        [Fact]
+        public void FileSegmentEncryptedWithTheMailKeyDecryptsOnlyWithIt()
+        {
+            byte[] key = CryptographyUtils.Aes.GenerateRandomKey(), segment = new byte[1000];
+            new System.Random(1).NextBytes(segment);
+            byte[] encrypted = CryptographyUtils.Aes.EncryptWithCBCPKCS7Padding(segment, key);
+            Assert.Equal(1024, encrypted.Length); // IV and padding: the download side decrypts segment by segment
+            Assert.Equal(segment, CryptographyUtils.Aes.DecryptWithCBCPKCS7Padding(key, encrypted));
+            Assert.ThrowsAny<System.Exception>(() => Assert.Equal(segment, CryptographyUtils.Aes.DecryptWithCBCPKCS7Padding(CryptographyUtils.Aes.GenerateRandomKey(), encrypted)));
+        }
     }
 }

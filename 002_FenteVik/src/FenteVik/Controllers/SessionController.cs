@@ -16,6 +16,7 @@ namespace FenteVik.Controllers
     using System.Text.RegularExpressions;
     using System.Windows.Forms;
     using WellaVia.Outlook;
+    using LogEventHandler = QuadaRio.Controllers.LogEventHandler;
 
     /// <summary>
     /// Turns session work (profile, passphrase policy, registration, change, private-key unlock)

@@ -3,10 +3,12 @@ using System;
 namespace QuadaRio.Controllers
 {
     /// <summary>
-    /// QuadaRio's log: forwards every entry to Handler, when one is set.
+    /// QuadaRio's log, over NLog: an entry goes to Handler when one is set (the add-in's listener), else to NLog.
     /// </summary>
     public static class Log
     {
+        private static readonly NLog.Logger logger = NLog.LogManager.GetLogger("QuadaRio");
+
         public static LogEventHandler Handler { get; set; }
 
         public static void Trace(string message, Exception ex = null) => Write("TRACE", message, ex);
@@ -21,7 +23,14 @@ namespace QuadaRio.Controllers
 
         private static void Write(string type, string message, Exception ex)
         {
-            Handler?.Invoke(type, message, ex);
+            if (Handler != null)
+            {
+                Handler(type, message, ex);
+            }
+            else
+            {
+                logger.Log(NLog.LogLevel.FromString(type), ex, message);
+            }
         }
     }
 }

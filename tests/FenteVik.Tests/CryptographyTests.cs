@@ -6,6 +6,7 @@ using Xunit;
 namespace FenteVik.Tests
 {
     // The client-side encryption that sending (J11) and downloading (J15) at level 3 and above rest on.
+    [Collection("host")] // after the fixture has set %APPDATA%, where the add-in's log starts on first use
     public class CryptographyTests
     {
         [Fact]

@@ -7,6 +7,7 @@ namespace FenteVik.Tests
 {
     // Every OutlookMailItem property goes through RetryCOMAction: a call Outlook rejects as busy is repeated, any
     // other failure is given up at once and leaves the caller's value at its default.
+    [Collection("host")] // after the fixture has set %APPDATA%, where the add-in's log starts on first use
     public class RetryTests
     {
         [Theory]

@@ -1,7 +1,10 @@
 using System;
 using System.Linq;
+using System.Windows.Forms;
 using FenteVik.Controllers;
+using FenteVik.EventHandlers;
 using FenteVik.Forms;
+using FenteVik.Helper;
 using FenteVik.Tests.Host;
 using FenteVik.Utils;
 using Xunit;
@@ -40,6 +43,32 @@ namespace FenteVik.Tests.Jobs
             finally { f.HoldServer(false); }
             f.WaitFor(() => waiting.IsDisposed, 30000, "the wait for running tasks to end");
             f.WaitFor(() => f.Session.Application.Session.DefaultAccount.Store.SentItems.Items.View.Any(m => m.Subject == subject), 30000, "the mail to be sent");
+        }
+
+        // A sent file still to be archived into its sent copy: the quit lists the mail and waits until it is archived.
+        [Fact]
+        public void QuitWaitsForTheSentFilesToBeArchived()
+        {
+            f.LogIn();
+            string subject = "J24 archive " + Guid.NewGuid();
+            f.On(() => ApplicationSettings.Default.ArchiveUploadedAttachmentMaxSizeMB = 10);
+            try
+            {
+                var w = f.Compose(subject, 2, f.NewFile("kept.txt"));
+                f.Post(() => f.Session.Click(w, "btnSendWithSOLRIVIK"));
+                f.WaitFor(() => SolrivikMailArchiverHandlerFactory.GetRemainingEmailsToArchive().Contains(subject), 30000, "the pending archiver");
+                f.Post(() => HostFixture.Run(f.Session.AddIn, "PromptForArchivingToComplete"));
+                var dialog = f.WaitForForm<ArchivingPendingDialog>();
+                f.On(() =>
+                {
+                    Assert.Contains(subject, HostFixture.Field<ListBox>(dialog, "lstSubjects").Items.Cast<string>());
+                    HostFixture.AllControls(dialog).OfType<Button>().Single(b => b.Text == SOLRIVIKStrings.ArchivingPendingDialog_SendReceive).PerformClick();
+                });
+                f.WaitFor(() => dialog.IsDisposed, 30000, "the dialog to close once archived");
+                var sent = f.Arrived(s => s.SentItems, subject, 1);
+                Assert.Equal("kept.txt", f.On(() => sent.Attachments[1].DisplayName));
+            }
+            finally { f.On(() => ApplicationSettings.Default.ArchiveUploadedAttachmentMaxSizeMB = 0); }
         }
     }
 }

@@ -6,6 +6,7 @@ using FenteVik.Forms;
 using FenteVik.Helper;
 using FenteVik.Tests.Host;
 using FenteVik.Views;
+using Microsoft.Win32;
 using Xunit;
 
 namespace FenteVik.Tests.Jobs
@@ -103,6 +104,37 @@ namespace FenteVik.Tests.Jobs
             {
                 File.Delete(file);
                 f.On(() => HostFixture.Run(AddIn, "GetCustomButtonText"));
+            }
+        }
+
+        // An older .NET than the add-in's target 4.8 (release 461808 = 4.7.2) is warned about; "don't show again" turns the check off.
+        [Fact]
+        public void OlderNetFrameworkIsWarnedAboutUntilTurnedOff()
+        {
+            const string Ndp = @"SOFTWARE\Microsoft\NET Framework Setup\NDP\v4\Full";
+            var hklm = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
+            string[] parts = Ndp.Split('\\');
+            // the first key of the path not there yet (Mono has none of it) and the release value that was there
+            string added = Enumerable.Range(1, parts.Length).Select(n => string.Join("\\", parts.Take(n))).FirstOrDefault(k => hklm.OpenSubKey(k) == null);
+            object release = hklm.OpenSubKey(Ndp)?.GetValue("Release");
+            try
+            {
+                using (var key = hklm.CreateSubKey(Ndp)) key.SetValue("Release", 461808);
+                f.Post(() => HostFixture.Run(AddIn, "CheckNetVersion"));
+                var dialog = f.WaitForForm<NetVersionWarningDialog>();
+                f.On(() =>
+                {
+                    HostFixture.AllControls(dialog).OfType<System.Windows.Forms.CheckBox>().Single().Checked = true;
+                    ((System.Windows.Forms.Button)dialog.AcceptButton).PerformClick();
+                });
+                f.WaitFor(() => dialog.IsDisposed, 10000, "the warning to close");
+                Assert.True(ApplicationSettings.Default.DisableNetVersionCheck);
+            }
+            finally
+            {
+                if (added != null) hklm.DeleteSubKeyTree(added);
+                else using (var key = hklm.OpenSubKey(Ndp, true)) { if (release == null) key.DeleteValue("Release"); else key.SetValue("Release", release); }
+                f.On(() => { ApplicationSettings.Default.DisableNetVersionCheck = false; ApplicationSettings.Default.Save(); });
             }
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using FenteVik.Forms;
@@ -88,6 +89,33 @@ namespace FenteVik.Tests.Jobs
             Assert.Contains("href=\"" + f.ServerUrl + "/submit/", html);
             Assert.Matches("href=\"" + Regex.Escape(f.ServerUrl) + "/submit-ticket/[0-9a-f-]{36}\"", html);
             Assert.Equal(tickets + 1, Tickets());
+        }
+
+        // Several recipients: the user picks the one the ticket button is for.
+        [Fact]
+        public void TicketButtonIsForTheRecipientPickedFromSeveral()
+        {
+            f.LogIn();
+            SaveSubmitbox();
+            var w = f.On(() => f.Session.NewMail());
+            try
+            {
+                f.On(() => { w.Item.Recipients.Add(Other); w.Item.Recipients.Add(Reader); });
+                f.Post(() => f.Session.Click(w, "btnInsertSubmitboxTicketLink"));
+                var pick = f.WaitForForm<SelectSubmitTicketRecipientForm>();
+                f.On(() =>
+                {
+                    var list = Field<ListBox>(pick, "lstRecipients");
+                    Assert.Equal(new[] { Other, Reader }, list.Items.Cast<string>());
+                    list.SelectedItem = Reader;
+                    ((Button)pick.AcceptButton).PerformClick();
+                });
+                f.WaitFor(() => pick.IsDisposed, 10000, "the recipient choice to close");
+                string html = f.On(() => w.Item.HTMLBody);
+                Assert.Contains(Reader, html);
+                Assert.DoesNotContain(Other, html);
+            }
+            finally { f.On(() => w.Close()); }
         }
 
         // Every ticket button must name a recipient of the mail: otherwise the send stops with a message.

@@ -49,7 +49,8 @@ namespace FenteVik.Tests.Jobs
 
                 SendElsewhere("new-" + user);
                 Shown<PendingTfaEntriesUserControl>();
-                Assert.Equal(string.Format(SOLRIVIKStrings.SolrivikMenuShowNotifications, 2), ButtonLabel);
+                string two = string.Format(SOLRIVIKStrings.SolrivikMenuShowNotifications, 2);
+                f.WaitFor(() => ButtonLabel == two, 10000, "the count on the ribbon");
             }
             finally
             {

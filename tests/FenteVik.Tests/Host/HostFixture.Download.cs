@@ -112,8 +112,5 @@ namespace FenteVik.Tests.Host
         // The notification window's matching control of that type, or null (on the UI thread).
         public static T Notice<T>(Func<T, bool> match = null) where T : Control => Application.OpenForms.OfType<NotificationForm>()
             .SelectMany(AllControls).OfType<T>().FirstOrDefault(c => match == null || match(c));
-
-        // A click on a control (the notification window's buttons are drawn user controls).
-        public static void Press(Control c) => typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(c, new object[] { EventArgs.Empty });
     }
 }

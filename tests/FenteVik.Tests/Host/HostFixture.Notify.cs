@@ -28,11 +28,7 @@ namespace FenteVik.Tests.Host
         /// <summary>Logs out whoever is logged in, then logs user in through the login form.</summary>
         public void LogInAs(string user)
         {
-            if (On(() => AuthorizationController.Instance.IsLoggedIn))
-            {
-                On(() => Session.Click(Session.Explorer, "btnLogin"));
-                WaitFor(() => !AuthorizationController.Instance.IsLoggedIn, 10000, "logout");
-            }
+            LogOut();
             LogIn(user);
         }
 
@@ -66,7 +62,6 @@ namespace FenteVik.Tests.Host
         public static void ClickControl(Control c) =>
             typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, new object[] { EventArgs.Empty });
 
-        /// <summary>AnswerMessageBox, with the message text Mono's message box paints itself.</summary>
         public string AddInLog()
         {
             using (var s = new FileStream(Path.Combine(Home, "SOLRIVIK", "Outlook Add-In", "Logs", "solrivik-outlook-addin.log"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete))

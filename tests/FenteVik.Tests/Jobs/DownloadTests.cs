@@ -84,7 +84,7 @@ namespace FenteVik.Tests.Jobs
             Assert.True(f.On(() => Field<Control>(note, "btnOpen").Visible));
             var files = Utils.FileUtils.ExtractZipFiles(Directory.CreateDirectory(Path.Combine(dir, "x")).FullName, Path.Combine(dir, "Files for you.zip"));
             Assert.Equal(new[] { "content of a.txt", "content of b.txt" }, files.OrderBy(x => x).Select(File.ReadAllText));
-            f.On(() => Press(Field<Control>(note, "btnCancel")));
+            f.On(() => ClickControl(Field<Control>(note, "btnCancel")));
             Assert.Null(f.On(() => Downloaded("Files for you.zip")));
         }
 
@@ -129,9 +129,9 @@ namespace FenteVik.Tests.Jobs
             var mail = f.SendSecure(Reader, "Pending", 3, f.TextFile("e.txt"));
             f.Become(Reader);
             var pending = f.WaitFor(() => Notice<PendingAccessDescriptorsToReleaseUserControl>());
-            f.Post(() => Press(Field<Control>(f.WaitFor(() => Notice<SecuPassNotSetUserControl>()), "buttonDo")));
+            f.Post(() => ClickControl(Field<Control>(f.WaitFor(() => Notice<SecuPassNotSetUserControl>()), "buttonDo")));
             f.RegisterSecuPass(f.WaitForForm<RegisterSecuPassForm>());
-            f.Post(() => Press(Field<Control>(pending, "btnOK")));
+            f.Post(() => ClickControl(Field<Control>(pending, "btnOK")));
             Assert.Null(f.Drive(() => f.On(() => !NotificationsController.Instance.Exists(SolrivikNotification.NotificationType.PendingMailsToRelease)), UserSecuPass));
             Assert.Contains("POST /api/2/access-descriptors/pending/release -> 200", f.ServerLog.ToString());
             var read = Open(mail);

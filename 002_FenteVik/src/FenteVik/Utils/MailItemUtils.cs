@@ -630,9 +630,10 @@ namespace FenteVik.Utils
         /// <summary>
         /// The SMTP addresses of all recipients, distribution lists expanded, without duplicates.
         /// Throws ArgumentException (message: the recipient) for a recipient that does not resolve
-        /// and MemberAccessException (message: the list) for a list whose members can't be read.
+        /// and MemberAccessException (message: the list) for a list whose members can't be read;
+        /// with onUnresolved given, that recipient is skipped and handed to it instead.
         /// </summary>
-        public static List<string> GetMailRecipientList(OutlookMailItem mailItem)
+        public static List<string> GetMailRecipientList(OutlookMailItem mailItem, Action<Exception> onUnresolved = null)
         {
             var addresses = new List<string>();
             Recipients recipients = mailItem?.Recipients;
@@ -652,6 +653,10 @@ namespace FenteVik.Utils
                             throw new ArgumentException(recipient.Name);
                         }
                         AddAddresses(addresses, recipient.AddressEntry, recipient.Address);
+                    }
+                    catch (Exception e) when (onUnresolved != null && (e is ArgumentException || e is MemberAccessException))
+                    {
+                        onUnresolved(e);
                     }
                     finally
                     {
@@ -721,18 +726,14 @@ namespace FenteVik.Utils
         /// </summary>
         public static List<string> GetRecipientsInDomains(OutlookMailItem mailItem, string[] domains, out bool allRecipientsMatched)
         {
-            List<string> recipients;
-            try
+            bool unresolved = false;
+            List<string> recipients = GetMailRecipientList(mailItem, e =>
             {
-                recipients = GetMailRecipientList(mailItem);
-            }
-            catch (Exception e) when (e is ArgumentException || e is MemberAccessException)
-            {
-                log.Warn("Recipients could not be resolved for the domain check: " + e.Message);
-                recipients = new List<string>();
-            }
+                log.Warn("Recipient could not be resolved for the domain check: " + e.Message);
+                unresolved = true;
+            });
             List<string> matched = recipients.Where(recipient => IsInDomains(recipient, domains)).ToList();
-            allRecipientsMatched = recipients.Count > 0 && matched.Count == recipients.Count;
+            allRecipientsMatched = !unresolved && recipients.Count > 0 && matched.Count == recipients.Count;
             return matched;
         }
 

@@ -119,7 +119,7 @@ namespace FenteVik.Utils
         /// <summary>
         /// The codes of the Authorization-Error and Authorization-Errors headers of a failed login.
         /// </summary>
-        private static List<string> GetAuthorizationErrorCodes(SolrivikClientResult result)
+        internal static List<string> GetAuthorizationErrorCodes(SolrivikClientResult result)
         {
             List<string> codes = new List<string>();
             Dictionary<string, string> metadata = (result as SolrivikClientAuthorisationResult)?.Metadata;

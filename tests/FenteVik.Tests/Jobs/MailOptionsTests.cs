@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using System.Net;
 using System.Linq;
 using System.Windows.Forms;
 using FenteVik.Helper;
@@ -46,8 +48,11 @@ namespace FenteVik.Tests.Jobs
             string mail = f.AsUser("api/2/mail/" + f.On(() => item.PropertyAccessor.GetProperty(Header + "X-SOLRIVIK-MailUuid")));
             Assert.Contains("\"securityLevel\":10", mail);
             Assert.Contains("\"expirationPeriod\":" + 5 * 86400000L, mail);
-            // The attachments table gives the expiry date in the link language (German: dots).
-            Assert.Matches(@"Available until: \d\d\.\d\d\.\d{4}", f.On(() => item.HTMLBody));
+            // The button, its caption and the attachments table are in the link language, the expiry date day first.
+            string html = WebUtility.HtmlDecode(f.On(() => item.HTMLBody));
+            Assert.Contains("Dateien herunterladen", html);
+            Assert.Contains("Dateien stehen für Sie zum Herunterladen bereit. Bitte melden Sie sich zum Herunterladen an.", html);
+            Assert.Contains("Verfügbar bis: " + DateTime.Now.AddDays(5).ToString("dd.MM.yyyy"), html);
         }
 
         // The server allows 1 to 90 days.

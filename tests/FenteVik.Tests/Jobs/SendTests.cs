@@ -169,6 +169,7 @@ namespace FenteVik.Tests.Jobs
             var got = f.Arrived(s => s.Inbox, subject);
             Assert.Contains("/delivery/" + f.Header(got, Uuid), got.HTMLBody);
             Assert.DoesNotContain("SOLRIVIK_URL_PLACEHOLDER", got.HTMLBody);
+            Assert.Contains("Download files", got.HTMLBody); // English, the default link language
         }
 
         [Fact]

@@ -265,7 +265,7 @@ namespace OutlookHost.Model
         {
             var at = (WordRange)Range;
             string id = doc.NewTableId();
-            var sb = new StringBuilder("<table id=\"" + id + "\" border=\"1\" cellspacing=\"0\" cellpadding=\"0\">");
+            var sb = new StringBuilder("<table id=\"" + id + "\" data-host-id=\"" + id + "\" border=\"1\" cellspacing=\"0\" cellpadding=\"0\">");
             for (int r = 0; r < NumRows; r++)
             {
                 sb.Append("<tr>");
@@ -279,16 +279,17 @@ namespace OutlookHost.Model
         }
     }
 
-    /// <summary>A table in the mail's HTML, found by its id attribute.</summary>
+    /// <summary>A table in the mail's HTML, found by the host's own data-host-id attribute, which setting ID leaves as it is.</summary>
     public class WordTable : W.Table
     {
         readonly Dictionary<(int, int), WordCell> cells = new Dictionary<(int, int), WordCell>();
+        readonly string mark;
         string id, title;
 
         internal WordTable(WordDocument doc, string id)
         {
             Doc = doc;
-            this.id = id;
+            this.id = mark = id;
             Borders = new WordBorders(this);
         }
 
@@ -324,7 +325,7 @@ namespace OutlookHost.Model
         {
             get
             {
-                var m = Regex.Match(Doc.Html, "<table\\b[^>]*\\sid=\"" + Regex.Escape(WebUtility.HtmlEncode(id)) + "\"", RegexOptions.IgnoreCase);
+                var m = Regex.Match(Doc.Html, "<table\\b[^>]*\\sdata-host-id=\"" + Regex.Escape(mark) + "\"", RegexOptions.IgnoreCase);
                 return m.Success ? m.Index : throw HostUtil.Err("The table is no longer in the document.");
             }
         }

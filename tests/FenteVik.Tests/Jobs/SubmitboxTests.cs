@@ -74,21 +74,46 @@ namespace FenteVik.Tests.Jobs
             Assert.True(f.On(() => f.Session.Explorer.FindControl("btnSubmitBox").Visible));
         }
 
+        // A ticket button for each of two recipients, both kept apart in the body and each given its own ticket at send.
         [Fact]
-        public void LinkAndTicketButtonAreResolvedAtSend()
+        public void LinkAndTicketButtonsAreResolvedAtSend()
         {
             f.LogIn();
             SaveSubmitbox();
             int tickets = Tickets();
-            var w = Draft(Other);
+            var w = f.On(() => f.Session.NewMail());
             var item = w.Item;
-            f.On(() => f.Session.Click(w, "btnInsertSubmitboxLink"));
+            f.On(() =>
+            {
+                item.Recipients.Add(Other);
+                item.Recipients.Add(Reader);
+                item.Subject = "Your documents";
+                f.Session.Click(w, "btnInsertSubmitboxLink");
+            });
+            PickTicketRecipient(w, Other);
+            PickTicketRecipient(w, Reader);
             f.Post(() => f.Session.Click(w, "btnSendWithSOLRIVIK"));
             f.WaitFor(() => item.Sent, 30000, "the mail to be sent");
             string html = f.On(() => item.HTMLBody);
             Assert.Contains("href=\"" + f.ServerUrl + "/submit/", html);
-            Assert.Matches("href=\"" + Regex.Escape(f.ServerUrl) + "/submit-ticket/[0-9a-f-]{36}\"", html);
-            Assert.Equal(tickets + 1, Tickets());
+            var buttons = Regex.Matches(html, "<table[^>]*>(?:(?!</table>)[\\s\\S])*/submit-ticket/([0-9a-f-]{36})\"(?:(?!</table>)[\\s\\S])*</table>")
+                .Cast<Match>().ToList();
+            Assert.Equal(2, buttons.Select(b => b.Groups[1].Value).Distinct().Count());
+            Assert.Contains(Other, buttons[0].Value);
+            Assert.Contains(Reader, buttons[1].Value);
+            Assert.Equal(tickets + 2, Tickets());
+        }
+
+        void PickTicketRecipient(ComposeWindow w, string recipient)
+        {
+            f.Post(() => f.Session.Click(w, "btnInsertSubmitboxTicketLink"));
+            var pick = f.WaitForForm<SelectSubmitTicketRecipientForm>();
+            f.On(() =>
+            {
+                Field<ListBox>(pick, "lstRecipients").SelectedItem = recipient;
+                ((Button)pick.AcceptButton).PerformClick();
+            });
+            f.WaitFor(() => pick.IsDisposed, 10000, "the recipient choice to close");
         }
 
         // Several recipients: the user picks the one the ticket button is for.

@@ -157,19 +157,26 @@ namespace FenteVik.Tests.Jobs
             Assert.Equal(0, got.Attachments.Count);
         }
 
-        [Fact]
-        public void InsertedDownloadButtonGetsTheDeliveryUrlAtSend()
+        // Also without files: the user confirms sending a button with no attachments.
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void InsertedDownloadButtonGetsTheDeliveryUrlAtSend(bool withFile)
         {
             f.LogIn();
             string subject = Subject("J13");
-            var w = f.Compose(subject, 2, f.NewFile("drawing.txt"));
+            var w = withFile ? f.Compose(subject, 2, f.NewFile("drawing.txt")) : f.Compose(subject, 2);
             f.On(() => f.Session.Click(w, "btnInsertLink"));
             Assert.Contains("SOLRIVIK_URL_PLACEHOLDER", f.On(() => w.Item.HTMLBody));
             f.Post(() => w.Send()); // a mail with a download button goes with SOLRIVIK
+            if (!withFile) f.AnswerMessageBox(DialogResult.Yes);
             var got = f.Arrived(s => s.Inbox, subject);
-            Assert.Contains("/delivery/" + f.Header(got, Uuid), got.HTMLBody);
+            string uuid = f.Header(got, Uuid);
+            Assert.Contains("/delivery/" + uuid, got.HTMLBody);
             Assert.DoesNotContain("SOLRIVIK_URL_PLACEHOLDER", got.HTMLBody);
-            Assert.Contains("Download files", got.HTMLBody); // English, the default link language
+            Assert.Contains(withFile ? "Download files" : "Open message", got.HTMLBody); // English, the default link language
+            Assert.Contains("X-SOLRIVIK-MailUuid=" + uuid, got.HTMLBody); // the button's summary
+            Assert.Contains("\"body\":\"Text of " + subject + "\"", f.AsUser("api/2/mail/" + uuid)); // the button is not the mail's text
         }
 
         [Fact]

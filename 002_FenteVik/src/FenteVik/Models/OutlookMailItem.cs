@@ -520,7 +520,7 @@ namespace FenteVik.Models
                 }
                 // A download button is also needed when files were uploaded, even at levels 3 and
                 // below where the body stays readable.
-                if (uploadedAttachments != null && uploadedAttachments.Count > 0)
+                if ((uploadedAttachments != null && uploadedAttachments.Count > 0) || MailItemUtils.IsDownloadButtonPresent(HTMLBody))
                 {
                     updateDownloadButton = true;
                 }

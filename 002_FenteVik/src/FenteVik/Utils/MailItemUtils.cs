@@ -62,7 +62,7 @@ namespace FenteVik.Utils
         private const string DOWNLOAD_PLACEHOLDER_HREF = @"href=(?:""" + URL_PLACEHOLDER + @"""|'" + URL_PLACEHOLDER + @"'|" + URL_PLACEHOLDER + @"(?=[\s/>]))";
         private const string SUBMITBOX_PLACEHOLDER_HREF = @"href=(?:""" + URL_PLACEHOLDER + @"\?recipient=([^""]*)""|'" + URL_PLACEHOLDER +
                                                           @"\?recipient=([^']*)'|" + URL_PLACEHOLDER + @"\?recipient=([^\s>]*))";
-        private const string DOWNLOAD_TABLE_TAG = @"<table\b[^>]*\bclass=[""']?" + DOWNLOAD_BUTTON_CLASS + @"\b[^>]*>";
+        private const string DOWNLOAD_TABLE_TAG = @"<table\b[^>]*\b(?:class|id)=[""']?" + DOWNLOAD_BUTTON_CLASS + @"\b[^>]*>";
         private const string SUMMARY_ATTRIBUTE = @"\ssummary=(?:""([^""]*)""|'([^']*)'|([^\s>]*))";
         private const string DELIVERY_PATH = @"/delivery/([\w-]+)";
         private const string SIGNATURE_START = @"<a\s+name=[""']?(?:SOLRIVIK_SIGNATURE|_MailAutoSig)\b|<div\b[^>]*\bid=[""']?Signature\b";
@@ -503,7 +503,7 @@ namespace FenteVik.Utils
             }
             Match body = Regex.Match(html, @"<body\b[^>]*>([\s\S]*?)(?:</body>|$)", IC);
             string text = body.Success ? body.Groups[1].Value : html;
-            text = Regex.Replace(text, @"<table\b[^>]*\bclass=[""']?SOLRIVIK_[A-Z_]+\b[\s\S]*?</table>", string.Empty, IC);
+            text = Regex.Replace(text, @"<table\b[^>]*\b(?:class|id)=[""']?SOLRIVIK_[A-Z_]+\b[\s\S]*?</table>", string.Empty, IC);
             text = Regex.Replace(text, @"<!--[\s\S]*?-->|<!\[[^\]]*\]>|<(style|script|head|title)\b[^>]*>[\s\S]*?</\1>", string.Empty, IC);
             text = Regex.Replace(text, @"\s+", " ");
             text = Regex.Replace(text, @"<br\b[^>]*>|(?:</(?:p|div|tr|li|h[1-6]|table|blockquote)>\s*)+", "\n", IC);
@@ -518,7 +518,7 @@ namespace FenteVik.Utils
         /// </summary>
         public static string GetSOLRIVIKFileUuidFromHTML(string html)
         {
-            return MatchGroup(html, @"\bclass=[""']?SOLRIVIK_(?:DOWNLOAD_BUTTON|ATTACHMENTS)\b(?:(?!</table>)[\s\S])*?href=[""']?[^""'\s>]*?" + DELIVERY_PATH);
+            return MatchGroup(html, @"\b(?:class|id)=[""']?SOLRIVIK_(?:DOWNLOAD_BUTTON|ATTACHMENTS)\b(?:(?!</table>)[\s\S])*?href=[""']?[^""'\s>]*?" + DELIVERY_PATH);
         }
 
         /// <summary>

@@ -428,7 +428,8 @@ namespace SolrivikServer
             }
             if (R("PUT api/2/user/tfa-recipients"))
             {
-                tfaEntries.RemoveAll(t => t.Key.Owner == u);
+                string[] confirmed = Arr(Obj(body).TryGetValue("users", out object list) ? list : null).Select(x => Str(x, "email")).ToArray();
+                tfaEntries.RemoveAll(t => t.Key.Owner == u && confirmed.Any(e => Is(e, t.Value)));
                 return null;
             }
             if (R("GET api/2/user/download-disclaimer")) return D("disclaimer", s.LastDisclaimerMail == null ? null : D("disclaimerText", DownloadDisclaimer, "disclaimerHash", Hash(DownloadDisclaimer), "mailUuid", s.LastDisclaimerMail));

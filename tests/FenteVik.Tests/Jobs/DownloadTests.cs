@@ -166,6 +166,7 @@ namespace FenteVik.Tests.Jobs
             f.Post(() => f.Session.Click(read, button));
             string error = f.Drive(() => saved != null && f.On(() => Downloaded(saved)) != null, null, Path.Combine(dir, "mine.txt"));
             if (saved == null) Assert.Contains(SOLRIVIKStrings.Error_MailAccessDenied.Split('{')[0], error);
+            if (saved == null) Assert.Throws<TimeoutException>(() => f.AnswerMessageBox(timeoutMs: 1500)); // shown once, not again by the ribbon
             else Assert.Equal("content of f.txt", Content(saved));
             Assert.Equal(user == Reader && level == 1, f.ServerLog.ToString().Substring(log).Contains("/forward -> 200"));
             Assert.Equal(saved == null, Directory.GetFiles(dir).Length == 0);

@@ -70,9 +70,11 @@ namespace FenteVik.Tests.Jobs
                 Assert.Equal(1, PendingTfa);
                 f.LogInAs(user);
                 var note = Shown<PendingTfaEntriesUserControl>();
+                SendElsewhere("later-" + user); // not in the notification shown: stays pending and gets one of its own
                 f.On(() => HostFixture.ClickControl(HostFixture.Field<System.Windows.Forms.Control>(note, "btnOK")));
-                f.WaitFor(() => NotificationsController.Instance.GetNotifications(SolrivikNotification.NotificationType.PendingTfaEntries).Count == 0, 20000, "TFA notification removed");
-                Assert.Equal(0, PendingTfa);
+                f.WaitFor(() => NotificationsController.Instance.GetNotifications(SolrivikNotification.NotificationType.PendingTfaEntries)
+                    .Cast<SolrivikTfaEntriesNotification>().Any(n => n.TfaRecipients.Single().Email == "later-" + user), 20000, "TFA notification for the later recipient");
+                Assert.Equal(1, PendingTfa);
                 Assert.Contains("PUT /api/2/user/tfa-recipients -> 204", f.ServerLog.ToString());
             }
             finally

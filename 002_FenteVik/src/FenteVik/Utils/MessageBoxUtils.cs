@@ -13,13 +13,14 @@ namespace FenteVik.Utils
         private static readonly Logger log = NLogFactory.GetLogger(typeof(MessageBoxUtils));
 
         /// <summary>
-        /// Shows the result's message with its title and icon. A null result shows nothing.
+        /// Shows the result's message with its title and icon. A null result, or one already shown, shows nothing.
         /// </summary>
         public static void ShowError(IWin32Window owner, SolrivikClientResult result)
         {
-            if (result != null)
+            if (result != null && !result.HasBeenShown)
             {
                 Show(owner, result.Message, result.Title, MessageBoxButtons.OK, result.GetIcon());
+                result.HasBeenShown = true;
             }
         }
 

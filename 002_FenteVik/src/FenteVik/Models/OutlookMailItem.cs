@@ -519,7 +519,7 @@ namespace FenteVik.Models
                     updateDownloadButton = true;
                 }
                 // A download button is also needed when files were uploaded, even at levels 3 and
-                // below where the body stays readable.
+                // below where the body stays readable, and an inserted one needs its URL.
                 if ((uploadedAttachments != null && uploadedAttachments.Count > 0) || MailItemUtils.IsDownloadButtonPresent(HTMLBody))
                 {
                     updateDownloadButton = true;

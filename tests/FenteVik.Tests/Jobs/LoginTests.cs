@@ -28,6 +28,11 @@ namespace FenteVik.Tests.Jobs
             f.On(() => f.Session.Click(f.Session.Explorer, "btnLogin"));
             f.WaitFor(() => !AuthorizationController.Instance.IsLoggedIn, 10000, "logout");
             Assert.Contains("POST /api/2/logout", f.ServerLog.ToString());
+
+            // Signing in again: the form shows the stored account, so its remember-password choice is kept.
+            f.Post(() => f.Session.Click(f.Session.Explorer, "btnLogin"));
+            var form = f.WaitForForm<AddAccountForm>();
+            Assert.Equal(HostFixture.Me, f.On(() => HostFixture.Field<UserControls.AccountUserControl>(form, "ctrlAccount").UserName));
         }
 
         [Fact]

@@ -70,6 +70,15 @@ namespace FenteVik.Forms
 
         }
 
+        /// <summary>
+        /// Shows the stored account (server, user, remember-password choice) when the form is
+        /// opened to log that account in.
+        /// </summary>
+        internal void SetUserAccountDetails(SolrivikUserAccount userAccount)
+        {
+            ctrlAccount.SetUserAccountDetails(userAccount);
+        }
+
         private void AddAccountForm_FormClosed(object sender, FormClosedEventArgs e)
         {
             this.FormClosed -= AddAccountForm_FormClosed;

@@ -41,6 +41,8 @@ namespace OutlookHost
         /// <summary>Opens the explorer, loads the add-in (from the FenteVik assembly unless given), shows the explorer with its ribbon, raises Application Startup.</summary>
         public static HostSession Start(OutlookApplication application, Assembly addIn = null)
         {
+            // As in Outlook, an exception escaping a window's message handling is reported, and the host goes on.
+            System.Windows.Forms.Application.ThreadException += (s, e) => Console.Error.WriteLine("Unhandled: " + e.Exception);
             var session = new HostSession(application);
             // The host's handlers come first, so a window exists before the add-in hears of it.
             application.Explorers.NewExplorer += session.OnNewExplorer;

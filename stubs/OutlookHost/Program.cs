@@ -11,7 +11,6 @@ namespace OutlookHost
         static void Main(string[] args)
         {
             Application.EnableVisualStyles();
-            Application.ThreadException += (s, e) => Console.Error.WriteLine("Unhandled: " + e.Exception);
             var app = OutlookApplication.FromArgs(args);
             app.SavePrompt = m =>
             {

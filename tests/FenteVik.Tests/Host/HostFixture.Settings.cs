@@ -37,8 +37,9 @@ namespace FenteVik.Tests.Host
         public void LogOut()
         {
             if (!On(() => AuthorizationController.Instance.IsLoggedIn)) return;
+            WaitFor(() => Session.Explorer.FindControl("btnLogin").Enabled, 10000, "Sign out to be enabled");
             On(() => Session.Click(Session.Explorer, "btnLogin"));
-            WaitFor(() => !AuthorizationController.Instance.IsLoggedIn, 10000, "logout");
+            WaitFor(() => !AuthorizationController.Instance.IsLoggedIn && Session.Explorer.FindControl("btnLogin").Enabled, 10000, "logout");
         }
 
         /// <summary>Sets boolean flags of the server's client config (JSON) and logs in again, so the add-in gets them.</summary>

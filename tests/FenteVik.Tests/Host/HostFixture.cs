@@ -123,7 +123,7 @@ namespace FenteVik.Tests.Host
                 account.Password = password;
                 Field<Button>(form, "btnSave").PerformClick();
             });
-            WaitFor(() => Controllers.AuthorizationController.Instance.IsLoggedIn, 30000, "login of " + user);
+            WaitFor(() => Controllers.AuthorizationController.Instance.IsLoggedIn && Session.Explorer.FindControl("btnLogin").Enabled, 30000, "login of " + user);
         }
 
         /// <summary>A field of the add-in's own classes, read by name as the user would see it on screen.</summary>

@@ -90,12 +90,15 @@ namespace OutlookHost
         object IHostItemProvider.GetHostObject(Type primaryType, string primaryCookie) =>
             primaryCookie == "Application" ? Application : throw new ArgumentException("No host item " + primaryCookie);
 
+        // The first explorer is shown by Start, once the add-in is loaded; a later one (a folder opened in a new window)
+        // is shown once NewExplorer is over, like an inspector.
         void OnNewExplorer(OL.Explorer raw)
         {
             var window = new ExplorerWindow(this, (Model.Explorer)raw);
             Explorer = Explorer ?? window;
             Add(window);
             ((OL.ExplorerEvents_10_Event)raw).Close += window.ModelClosed;
+            if (window != Explorer) window.BeginInvoke(new Action(() => { if (!window.IsDisposed) window.Open(); }));
         }
 
         // Compose window for a mail not yet sent, read window otherwise. Shown once NewInspector and Open are over.

@@ -1,5 +1,5 @@
 // Part of the stand-in Outlook: the explorer window: folder tree, mail list, reading pane (plain text) and the explorer
-// ribbon. Closing it quits the Application.
+// ribbon. Closing the last one quits the Application.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -111,7 +111,16 @@ namespace OutlookHost.Windows
             if (pane.Text != text) pane.Text = text;
         }
 
-        protected override bool CloseModel(bool modelClosed) => Session.QuitCore();
+        // Closing the last explorer quits; another one only closes its own window, as in Outlook.
+        protected override bool CloseModel(bool modelClosed)
+        {
+            if (Session.Application.Explorers.Count > (modelClosed ? 0 : 1))
+            {
+                if (!modelClosed) Explorer.Close();
+                return true;
+            }
+            return Session.QuitCore();
+        }
 
         protected override void OnFormClosed(FormClosedEventArgs e)
         {

@@ -42,8 +42,12 @@ namespace FenteVik.Tests.Jobs
 
             var second = f.On(() => f.Session.Application.OpenExplorer());
             Assert.Equal(2, f.On(() => explorers.Count));
+            var secondWindow = f.On(() => f.Session.WindowOf(second)); // shown with its own ribbon, which its interceptor holds
+            Assert.Same(f.On(() => secondWindow.Ribbons.Single()), f.On(() => explorers.Single(e => e.ExplorerId == second.GetHashCode()).Explorer.Ribbon));
             f.On(() => second.Close());
             Assert.Equal(f.Session.Explorer.Explorer.GetHashCode(), f.On(() => Assert.Single(explorers).ExplorerId));
+            f.WaitFor(() => secondWindow.IsDisposed, 10000, "the second explorer to close");
+            Assert.False(f.Session.Ended); // only the last explorer quits
 
             f.On(() => f.Session.Click(f.Session.Explorer, "btnLogin")); // log out: the compose ribbon follows
             f.WaitFor(() => !compose.FindControl("btnSendWithSOLRIVIK").Enabled, 10000, "a disabled send button");

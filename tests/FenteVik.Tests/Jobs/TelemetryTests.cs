@@ -16,13 +16,17 @@ namespace FenteVik.Tests.Jobs
         readonly HostFixture f;
         public TelemetryTests(HostFixture f) { this.f = f; }
 
-        string[] Events(string user)
+        JToken[] Posted(string user)
         {
             string id = string.Concat(SHA256.Create().ComputeHash(Encoding.UTF8.GetBytes(user)).Select(b => b.ToString("x2")));
             string key = "solrivik-standin-" + new System.Uri(f.ServerUrl).Port;
             return JArray.Parse(f.Get("amplitude/events")).Where(batch => (string)batch["api_key"] == key).SelectMany(batch => batch["events"])
-                .Where(e => (string)e["user_id"] == id).Select(e => (string)e["event_type"] + " " + e["groups"]?["customer_id"]).ToArray();
+                .Where(e => (string)e["user_id"] == id).ToArray();
         }
+
+        string[] Events(string user) => Posted(user).Select(e => (string)e["event_type"] + " " + e["groups"]?["customer_id"]).ToArray();
+
+        JToken Property(string user, string type, string name) => Posted(user).LastOrDefault(e => (string)e["event_type"] == type)?["event_properties"]?[name];
 
         [Fact]
         public void LoginSendAndLogoutArePostedToThePipAddress()
@@ -31,9 +35,19 @@ namespace FenteVik.Tests.Jobs
             f.On(() => ApplicationSettings.Default.AutoSelectSolrivikAccount = false);
             try
             {
-                f.LogInAs(user);
+                f.LogInAs(user.ToUpperInvariant()); // the address typed otherwise than the server keeps it
                 HostFixture.WaitUntil(() => Events(user).Contains("Logged In example.test"), 20000, "login event of " + user);
                 f.SendWithSolrivik(HostFixture.Other, 2);
+                // Sent to one of Outlook's own addresses and downloaded by the sender: the same delivery, and its owner.
+                var mail = f.SendSecure(HostFixture.Me, "Own files", 2, f.TextFile("own.txt"));
+                string uuid = f.Header(mail, "X-SOLRIVIK-MailUuid");
+                var read = f.On(() => f.Session.OpenInspector(mail));
+                f.Post(() => f.Session.Click(read, "btnDownload"));
+                HostFixture.WaitUntil(() => Property(user, "Delivery Attachments Downloaded", "is_owner") != null, 20000, "download event");
+                f.On(() => read.Close());
+                Assert.Equal(uuid, (string)Property(user, "Delivery Sent", "delivery_id"));
+                Assert.Equal(uuid, (string)Property(user, "Delivery Attachments Downloaded", "delivery_id"));
+                Assert.True((bool)Property(user, "Delivery Attachments Downloaded", "is_owner"));
             }
             finally
             {

@@ -234,7 +234,7 @@ namespace FenteVik.Controllers
                                         null,
                                         mailUuid,
                                         (MailItemUtils.GetExpiryDate(returnedDecryptedSolrivikMail.ExpirationPeriod, returnedDecryptedSolrivikMail.CreatedDate) < DateTime.Now),
-                                        userAccount.Email.Equals(returnedDecryptedSolrivikMail.From),
+                                        userAccount.Email.Equals(returnedDecryptedSolrivikMail.From, StringComparison.OrdinalIgnoreCase),
                                         -1,
                                         AmpliOtlEvent.OTL_LOCATION_POPPED_OUT,
                                         UnitConversionUtils.SOLRIVIKMailSecurityLevelToSelectedSecurityLevel(returnedDecryptedSolrivikMail.SecurityLevel)));
@@ -402,7 +402,7 @@ namespace FenteVik.Controllers
                         userAccount.AmpliTrack(new AmpliDeliveryAttachmentsDownloadedEvent(
                             mailFileExtensions.ToList(),
                             solrivikMail.Uuid,
-                            userAccount.Email.Equals(solrivikMail.From),
+                            userAccount.Email.Equals(solrivikMail.From, StringComparison.OrdinalIgnoreCase),
                             solrivikFileAttachments.Length,
                             UnitConversionUtils.SOLRIVIKMailSecurityLevelToSelectedSecurityLevel(solrivikMail.SecurityLevel),
                             (solrivikMail.TotalSize == null) ? 0 : solrivikMail.TotalSize.Value));

@@ -1017,7 +1017,7 @@ namespace FenteVik.Controllers
                                             selectedSecurityLevel,
                                             recipients.Count,
                                             attachmentSizeBytes,
-                                            uploadUuid)
+                                            mailUuid)
                                         );
 
                                         OutlookUtils.SafelyReleaseObject(recipients);

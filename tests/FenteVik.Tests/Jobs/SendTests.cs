@@ -38,7 +38,7 @@ namespace FenteVik.Tests.Jobs
                 {
                     var p = typeof(ApplicationSettings).GetProperty(kv[0]);
                     old[p] = p.GetValue(ApplicationSettings.Default);
-                    p.SetValue(ApplicationSettings.Default, p.PropertyType == typeof(StringCollection) ? new StringCollection { kv[1] } : Convert.ChangeType(kv[1], p.PropertyType));
+                    p.SetValue(ApplicationSettings.Default, p.PropertyType == typeof(StringCollection) ? new StringCollection { kv[1] } : p.PropertyType.IsEnum ? Enum.Parse(p.PropertyType, kv[1]) : Convert.ChangeType(kv[1], p.PropertyType));
                 }
                 a();
             }
@@ -64,13 +64,11 @@ namespace FenteVik.Tests.Jobs
         });
 
         [Fact]
-        public void InlineReplyIsSentWithSolrivikAndItsFileArchivedInTheSentCopy() => With(Auto + "ArchiveUploadedAttachmentMaxSizeMB=10", () =>
+        public void InlineReplyIsSentWithSolrivikAndItsFileArchivedInTheSentCopy() => With(Auto + "ArchiveUploadedAttachmentMaxSizeMB=10;DefaultDownloadButtonLocation=Bottom", () =>
         {
             f.LogIn();
-            var app = f.Session.Application;
             string subject = Subject("Question");
-            f.On(() => { var m = app.CreateMail(app.Session.Accounts[2]); m.Recipients.Add(HostFixture.Me); m.Subject = subject; m.Send(); });
-            var question = f.Arrived(s => s.Inbox, subject, 1);
+            var question = f.SendSecure(HostFixture.Me, subject, 2, f.NewFile("question.txt")); // its button and file table are quoted in the reply
             var reply = f.On(() =>
             {
                 var r = question.Reply();
@@ -79,9 +77,11 @@ namespace FenteVik.Tests.Jobs
                 return r;
             });
             f.Post(() => reply.Send());
-            var got = f.Arrived(s => s.Inbox, "RE: " + subject);
+            var got = f.Arrived(s => s.Inbox, "RE: " + subject, 1);
             Assert.NotEmpty(f.Header(got, Uuid));
             Assert.Equal(0, got.Attachments.Count);
+            // The file table follows the reply's own button (at the bottom), not the one quoted from the question.
+            Assert.True(got.HTMLBody.IndexOf("answer.txt") > got.HTMLBody.LastIndexOf("SOLRIVIK_DOWNLOAD_BUTTON"));
             var sent = f.Arrived(s => s.SentItems, "RE: " + subject, 1);
             f.WaitFor(() => sent.Attachments.Count == 1 && sent.Attachments[1].DisplayName == "answer.txt", 15000, "the archived file");
         });

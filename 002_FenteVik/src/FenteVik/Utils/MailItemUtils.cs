@@ -317,8 +317,10 @@ namespace FenteVik.Utils
             table.Append("<tr><td colspan=\"2\" style=\"color:#666666;border-top:1px solid #dddddd\">").Append(Enc(expiry)).Append("</td></tr></table>");
 
             html = html ?? string.Empty;
-            Match button = Regex.Match(html, DOWNLOAD_TABLE_TAG + @"[\s\S]*?</table>", IC);
-            return html.Insert(button.Success ? button.Index + button.Length : BodyEnd(html), table.ToString());
+            // After the button of this delivery, not one quoted from an earlier mail.
+            Match button = Regex.Matches(html, DOWNLOAD_TABLE_TAG + @"[\s\S]*?</table>", IC).Cast<Match>()
+                .OrderBy(m => !m.Value.Contains(Enc(attachmentsDetail.DownloadUrl))).FirstOrDefault();
+            return html.Insert(button != null ? button.Index + button.Length : BodyEnd(html), table.ToString());
         }
 
         /// <summary>

@@ -85,6 +85,7 @@ namespace FenteVik.Tests.Jobs
             Assert.Contains("GET /api/2/user/submitbox -> 401", f.ServerLog.ToString());
             HostFixture.WaitUntil(() => Logins() == logins + 1, 5000, "one new login");
             Assert.True(f.On(() => AuthorizationController.Instance.IsLoggedIn));
+            f.WaitFor(() => f.Session.Explorer.FindControl("btnLogin").Enabled, 5000, "Sign out to be enabled again");
         }
     }
 }

@@ -318,8 +318,8 @@ namespace FenteVik.Utils
 
             html = html ?? string.Empty;
             // After the button of this delivery, not one quoted from an earlier mail.
-            Match button = Regex.Matches(html, DOWNLOAD_TABLE_TAG + @"[\s\S]*?</table>", IC).Cast<Match>()
-                .OrderBy(m => !m.Value.Contains(Enc(attachmentsDetail.DownloadUrl))).FirstOrDefault();
+            var buttons = Regex.Matches(html, DOWNLOAD_TABLE_TAG + @"[\s\S]*?</table>", IC).Cast<Match>().ToList();
+            Match button = buttons.FirstOrDefault(m => m.Value.Contains(Enc(attachmentsDetail.DownloadUrl))) ?? buttons.FirstOrDefault();
             return html.Insert(button != null ? button.Index + button.Length : BodyEnd(html), table.ToString());
         }
 

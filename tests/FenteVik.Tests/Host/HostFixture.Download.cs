@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using FenteVik.Controllers;
 using FenteVik.Forms;
-using Microsoft.Office.Tools.Ribbon;
 using OutlookHost.Model;
 
 namespace FenteVik.Tests.Host
@@ -57,16 +56,7 @@ namespace FenteVik.Tests.Host
         {
             var inbox = Inbox(to);
             int before = On(() => inbox.Items.Count);
-            var compose = On(() => Session.NewMail());
-            On(() =>
-            {
-                compose.Item.Recipients.Add(to);
-                compose.Item.Subject = subject;
-                compose.Item.Body = "Text of " + subject;
-                foreach (var file in files) compose.Item.Attachments.Add(file);
-                var levels = (RibbonDropDown)compose.FindControl("ddlSecurityLevel");
-                levels.PerformSelect(levels.Items.First(i => (int)i.Tag == level));
-            });
+            var compose = Compose(to, subject, level, files);
             Post(() => Session.Click(compose, "btnSendWithSOLRIVIK"));
             Drive(() => On(() => inbox.Items.Count > before), UserSecuPass);
             return On(() => inbox.Items.View.Last());

@@ -14,10 +14,12 @@ namespace FenteVik.Tests.Host
     public sealed partial class HostFixture
     {
         /// <summary>A new mail to Other in a compose window, with a body, the files attached and the security level chosen on the ribbon.</summary>
-        public ComposeWindow Compose(string subject, int level = 2, params string[] files) => On(() =>
+        public ComposeWindow Compose(string subject, int level = 2, params string[] files) => Compose(Other, subject, level, files);
+
+        public ComposeWindow Compose(string to, string subject, int level, params string[] files) => On(() =>
         {
             var w = Session.NewMail();
-            w.Item.Recipients.Add(Other);
+            w.Item.Recipients.Add(to);
             w.Item.Subject = subject;
             w.Item.Body = "Text of " + subject;
             foreach (var file in files) w.Item.Attachments.Add(file);

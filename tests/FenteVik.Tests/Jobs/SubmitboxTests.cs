@@ -104,13 +104,16 @@ namespace FenteVik.Tests.Jobs
             Assert.Equal(tickets + 2, Tickets());
         }
 
+        // The mail is to Other and Reader: both are offered, the user picks recipient.
         void PickTicketRecipient(ComposeWindow w, string recipient)
         {
             f.Post(() => f.Session.Click(w, "btnInsertSubmitboxTicketLink"));
             var pick = f.WaitForForm<SelectSubmitTicketRecipientForm>();
             f.On(() =>
             {
-                Field<ListBox>(pick, "lstRecipients").SelectedItem = recipient;
+                var list = Field<ListBox>(pick, "lstRecipients");
+                Assert.Equal(new[] { Other, Reader }, list.Items.Cast<string>());
+                list.SelectedItem = recipient;
                 ((Button)pick.AcceptButton).PerformClick();
             });
             f.WaitFor(() => pick.IsDisposed, 10000, "the recipient choice to close");
@@ -126,16 +129,7 @@ namespace FenteVik.Tests.Jobs
             try
             {
                 f.On(() => { w.Item.Recipients.Add(Other); w.Item.Recipients.Add(Reader); });
-                f.Post(() => f.Session.Click(w, "btnInsertSubmitboxTicketLink"));
-                var pick = f.WaitForForm<SelectSubmitTicketRecipientForm>();
-                f.On(() =>
-                {
-                    var list = Field<ListBox>(pick, "lstRecipients");
-                    Assert.Equal(new[] { Other, Reader }, list.Items.Cast<string>());
-                    list.SelectedItem = Reader;
-                    ((Button)pick.AcceptButton).PerformClick();
-                });
-                f.WaitFor(() => pick.IsDisposed, 10000, "the recipient choice to close");
+                PickTicketRecipient(w, Reader);
                 string html = f.On(() => w.Item.HTMLBody);
                 Assert.Contains(Reader, html);
                 Assert.DoesNotContain(Other, html);

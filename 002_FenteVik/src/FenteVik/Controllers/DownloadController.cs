@@ -889,6 +889,7 @@ namespace FenteVik.Controllers
                 solrivikClientResult = CreateSolrivikClientResultFromException(downloadException, userAccount.Server);
                 // On failure the partial file is removed so no truncated attachment stays in the
                 // save folder.
+                fileStream.Dispose();
                 if (File.Exists(attachmentPath))
                 {
                     File.Delete(attachmentPath);
@@ -938,6 +939,7 @@ namespace FenteVik.Controllers
                      logger.Error("Failed to download attachments: " + downloadException.Message, downloadException);
                      solrivikClientResult = CreateSolrivikClientResultFromException(downloadException, userAccount.Server);
                      // A failed download leaves no partial zip behind in the save folder.
+                     zipStream.Dispose();
                      if (File.Exists(zipArchivePath))
                      {
                          File.Delete(zipArchivePath);

@@ -160,8 +160,7 @@ namespace FenteVik.Controllers
 
         /// <summary>
         /// Shows the change-passphrase dialog and repeats it after a successful re-authorization
-        /// when it ends with 401. The form always gets PrimarySolrivikUserAccount, while
-        /// re-authorization uses userAccount.
+        /// when it ends with 401. The form and re-authorization both use userAccount.
         /// </summary>
         public SolrivikClientResult ChangeSecuPass(ISolleVoAddIn thisAddIn, SolrivikUserAccount userAccount, IWin32Window parentWindow = null)
         {
@@ -170,7 +169,7 @@ namespace FenteVik.Controllers
             do
             {
                 repeat = false;
-                ChangeSecuPassForm changeSecuPassForm = new ChangeSecuPassForm(thisAddIn, this, PrimarySolrivikUserAccount);
+                ChangeSecuPassForm changeSecuPassForm = new ChangeSecuPassForm(thisAddIn, this, userAccount);
                 changeSecuPassForm.ShowDialog(parentWindow);
                 clientResult = changeSecuPassForm.Result;
                 changeSecuPassForm.Dispose();
@@ -325,6 +324,15 @@ namespace FenteVik.Controllers
                         })
                         .Then(succeeded =>
                         {
+                            if (!succeeded)
+                            {
+                                solrivikClientResult.Result = SolrivikClientResult.Outcome.Fail;
+                                solrivikClientResult.Title = SOLRIVIKStrings.Error_SecuPass;
+                                solrivikClientResult.Message = "SecuPass could not be changed";
+                                this.logger.Error(solrivikClientResult.Message);
+                                OnChangeSecuPassCompleted(string.Empty, solrivikClientResult);
+                                return;
+                            }
                             solrivikClientResult.Message = "SecuPass has been changed successfully";
                             this.logger.Info(solrivikClientResult.Message);
                             // The cached session passphrase is replaced only after the server

@@ -153,6 +153,7 @@ namespace FenteVik.EventHandlers
                         if (inspectorsCount > 0)
                         {
                             receivedEmailsQueue.Enqueue(outlookMailItem.EntryID);
+                            outlookMailItem.Dispose();
                             return;
                         }
 
@@ -175,8 +176,17 @@ namespace FenteVik.EventHandlers
                             // User isn't logged in yet (offline access), queue the mail for later processing
                             log.Debug($"Primary user is not yet logged in, adding to Queue mailUuid: {mailUuid}");
                             receivedEmailsQueue.Enqueue(outlookMailItem.EntryID);
+                            outlookMailItem.Dispose();
                         }
                     }
+                    else
+                    {
+                        outlookMailItem.Dispose();
+                    }
+                }
+                else
+                {
+                    outlookMailItem.Dispose();
                 }
             }
         }

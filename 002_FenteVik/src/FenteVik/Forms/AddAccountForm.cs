@@ -346,6 +346,11 @@ namespace FenteVik.Forms
 
                                 EnableInput(true);
                             }
+                            else
+                            {
+                                MessageBoxUtils.ShowError(this, solrivikClientResult);
+                                EnableInput(true);
+                            }
                         }
                     }
                 }

@@ -186,7 +186,10 @@ namespace FenteVik.Forms
                 {
                     // Passes the current result to the controller's listeners, which is the
                     // initial failure unless a request replaced it.
-                    controller.OnAcceptDisclaimerCompleted(this, this.thisAddIn, userAccount, this.solrivikClientResult);
+                    if (controller != null)
+                    {
+                        controller.OnAcceptDisclaimerCompleted(this, this.thisAddIn, userAccount, this.solrivikClientResult);
+                    }
                 }
             }
         }

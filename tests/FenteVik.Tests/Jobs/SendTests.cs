@@ -120,6 +120,15 @@ namespace FenteVik.Tests.Jobs
         });
 
         [Fact]
+        public void TheOutboxWaitDialogClosesWhenTheWaitEnds()
+        {
+            // Sending with no explorer open waits for the outbox in this dialog, which the wait then closes from code.
+            var dialog = f.On(() => { var d = new MailSendingDialog(); d.Show(); d.Close(); return d; });
+            Assert.True(f.On(() => dialog.IsDisposed));
+            Assert.False(dialog.IsAborted);
+        }
+
+        [Fact]
         public void CancelledUploadSendsNothingAndKeepsTheMailInItsWindow()
         {
             f.LogIn();

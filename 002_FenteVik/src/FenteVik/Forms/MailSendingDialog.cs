@@ -18,6 +18,8 @@ namespace FenteVik.Forms
         /// </summary>
         public bool IsAborted { get { return aborted; } }
         private bool aborted = false;
+        // Set only by Close(), so a close from code goes through.
+        private bool closedByParent = false;
 
         private IContainer components = null;
         private Label lblMessage;
@@ -61,12 +63,18 @@ namespace FenteVik.Forms
         {
             // A close by the user becomes an abort request and the window stays open. Closes from
             // code or at shutdown go through.
-            if (e.CloseReason == CloseReason.UserClosing)
+            if (e.CloseReason == CloseReason.UserClosing && !closedByParent)
             {
                 aborted = true;
                 btnCancel.Enabled = false;
                 e.Cancel = true;
             }
+        }
+
+        public new void Close()
+        {
+            closedByParent = true;
+            base.Close();
         }
 
         protected override void Dispose(bool disposing)

@@ -8,6 +8,7 @@ using System.Linq;
 using System.Net;
 using System.Reflection;
 using System.Text;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 
 namespace FenteVik.Forms
@@ -43,6 +44,7 @@ namespace FenteVik.Forms
         public SAMLAuthenticationForm(string serverUrl, string loginUrl, SolrivikSession existingIdpSession = null)
         {
             InitializeComponent();
+            Task<Microsoft.Web.WebView2.Core.CoreWebView2Environment> environmentTask;
             if (ApplicationSettings.Default.EnableConditionalAccess)
             {
                 log.Info("Enable conditional access.");
@@ -50,16 +52,15 @@ namespace FenteVik.Forms
                 {
                     AllowSingleSignOnUsingOSPrimaryAccount = true
                 };
-                // .Result blocks the constructor until the browser environment exists, because
-                // EnsureCoreWebView2Async needs it.
-                environment = Microsoft.Web.WebView2.Core.CoreWebView2Environment.CreateAsync(null, ConfigurationHelper.GetSamlWebCacheDirectory(),
-                    options).Result;
+                // The browser environment is awaited before EnsureCoreWebView2Async, which needs it.
+                environmentTask = Microsoft.Web.WebView2.Core.CoreWebView2Environment.CreateAsync(null, ConfigurationHelper.GetSamlWebCacheDirectory(),
+                    options);
             }
             else
             {
                 log.Info("Disable conditional access.");
-                environment = Microsoft.Web.WebView2.Core.CoreWebView2Environment.CreateAsync(null, ConfigurationHelper.GetSamlWebCacheDirectory(),
-                    null).Result;
+                environmentTask = Microsoft.Web.WebView2.Core.CoreWebView2Environment.CreateAsync(null, ConfigurationHelper.GetSamlWebCacheDirectory(),
+                    null);
             }
 
             this.loginUrl = loginUrl;
@@ -67,7 +68,7 @@ namespace FenteVik.Forms
 
             // This is not awaited. The completion handler reads IdpSession, idpUrl and loginUrl,
             // which are assigned in this constructor.
-            webBrowser.EnsureCoreWebView2Async(environment);
+            InitializeWebViewAsync(environmentTask);
             log.Debug($"WebBrowser Version: {webBrowser.ProductVersion}");
             if (existingIdpSession != null && existingIdpSession.Url != null && existingIdpSession.Cookies != null)
             {
@@ -95,6 +96,12 @@ namespace FenteVik.Forms
 
             // Navigation handlers compare hosts against this value.
             this.serverUrl = new Uri(serverUrl);
+        }
+
+        private async Task InitializeWebViewAsync(Task<Microsoft.Web.WebView2.Core.CoreWebView2Environment> environmentTask)
+        {
+            environment = await environmentTask;
+            await webBrowser.EnsureCoreWebView2Async(environment);
         }
 
         public static string GetSamlLoginUrl(SolrivikUserAccount userAccount, string serverUrl)

@@ -162,7 +162,7 @@ namespace FenteVik.Helper
             Language language = null;
             if (Languages != null)
             {
-                language = Languages.Find(s => s.Name.Equals(languageName, StringComparison.InvariantCultureIgnoreCase));
+                language = Languages.Find(s => string.Equals(s.Name, languageName, StringComparison.InvariantCultureIgnoreCase));
             }
             return language;
         }

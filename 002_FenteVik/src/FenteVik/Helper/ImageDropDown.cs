@@ -38,10 +38,13 @@ namespace FenteVik.Helper
                     imgSize = new Size(e.Bounds.Height-2, e.Bounds.Height-2);
                 }
 
-                e.Graphics.DrawImage(itm.Image, e.Bounds.Left + 1
-                    , e.Bounds.Top + 1
-                    , imgSize.Width
-                    , imgSize.Height);
+                if (itm.Image != null)
+                {
+                    e.Graphics.DrawImage(itm.Image, e.Bounds.Left + 1
+                        , e.Bounds.Top + 1
+                        , imgSize.Width
+                        , imgSize.Height);
+                }
 
                 // Text starts 2 pixels to the right of the icon, whatever size the icon was given
                 // above.

@@ -73,7 +73,7 @@ namespace FenteVik.Helper
             {
                 foreach (var userAccount in SolrivikUserAccounts)
                 {
-                    if (userAccount.Server.Equals(server, StringComparison.InvariantCultureIgnoreCase) && userAccount.UserName.Equals(userName, StringComparison.InvariantCultureIgnoreCase))
+                    if (string.Equals(userAccount.Server, server, StringComparison.InvariantCultureIgnoreCase) && string.Equals(userAccount.UserName, userName, StringComparison.InvariantCultureIgnoreCase))
                     {
                         userAccount.IsPrimary = true;
                     }
@@ -103,9 +103,9 @@ namespace FenteVik.Helper
                 var accounts = SolrivikUserAccounts.FindAll((a) => !string.IsNullOrWhiteSpace(a.Server) && a.Server.Equals(server, StringComparison.InvariantCultureIgnoreCase));
                 if (isSAMLAccount)
                 {
-                    // For SAML lookups the user name and email are ignored; every SAML account on
-                    // the server matches.
-                    result = accounts.FindAll((a) => a.TrySaml);
+                    // For SAML lookups an account matches by user name or by email; with neither
+                    // given, every SAML account on the server matches.
+                    result = accounts.FindAll((a) => a.TrySaml && ((string.IsNullOrWhiteSpace(userName) && string.IsNullOrWhiteSpace(email)) || (!string.IsNullOrWhiteSpace(a.UserName) && a.UserName.Equals(userName, StringComparison.InvariantCultureIgnoreCase)) || (!string.IsNullOrWhiteSpace(a.Email) && a.Email.Equals(email, StringComparison.InvariantCultureIgnoreCase))));
                 }
                 else if (accounts != null && accounts.Count > 0)
                 {

@@ -147,6 +147,10 @@ namespace FenteVik.Models
                     reader.Skip();
                 }
             }
+            else
+            {
+                reader.Read();
+            }
 
             return cookiekey;
         }

@@ -176,6 +176,10 @@ namespace FenteVik.Models
                                 reader.Skip();
                             }
                         }
+                        else
+                        {
+                            reader.Read();
+                        }
                     }
                     if (!string.IsNullOrWhiteSpace(encryptedPassword) && !string.IsNullOrWhiteSpace(encryptionKey))
                     {

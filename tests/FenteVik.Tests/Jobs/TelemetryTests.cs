@@ -24,7 +24,7 @@ namespace FenteVik.Tests.Jobs
                 .Where(e => (string)e["user_id"] == id).ToArray();
         }
 
-        string[] Events(string user) => Posted(user).Select(e => (string)e["event_type"] + " " + e["groups"]?["customer_id"]).ToArray();
+        string[] Events(string user) => Posted(user).Select(e => (string)e["event_type"] + " " + e["groups"]?["customer_id"]?[0]).ToArray();
 
         JToken Property(string user, string type, string name) => Posted(user).LastOrDefault(e => (string)e["event_type"] == type)?["event_properties"]?[name];
 

@@ -314,7 +314,9 @@ namespace FenteVik.Pip
                 var customerId = data[CUSTOMER_ID] as string;
                 if (customerId != null)
                 {
+                    amplitude.AddEventData(key, data.Where(x => x.Key != CUSTOMER_ID).ToDictionary(x => x.Key, x => x.Value));
                     amplitude.AddGroup(CUSTOMER_ID, new List<string>() {customerId});
+                    return;
                 }               
             }
             amplitude.AddEventData(key, data);

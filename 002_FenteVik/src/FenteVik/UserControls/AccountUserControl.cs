@@ -28,6 +28,7 @@ namespace FenteVik.UserControls
         private Label lblAuthAppCode;
         private TextBox txtAuthAppCode;
         private Label lblAuthAppMessage;
+        private bool credentialsLocked;
         public event EventHandler AppCodeChanged;
 
         public string Server
@@ -155,6 +156,7 @@ namespace FenteVik.UserControls
                 // Only the primary account may change its server and user name here.
                 if(!userAccount.IsPrimary)
                 {
+                    credentialsLocked = true;
                     txtServer.Enabled = false;
                     txtUserName.Enabled = false;
                 }
@@ -185,8 +187,8 @@ namespace FenteVik.UserControls
             lblServer.Enabled = !visible;
             lblUsername.Enabled = !visible;
             lblPassword.Enabled = !visible;
-            txtServer.Enabled = !visible;
-            txtUserName.Enabled = !visible;
+            txtServer.Enabled = !visible && !credentialsLocked;
+            txtUserName.Enabled = !visible && !credentialsLocked;
             txtPassword.Enabled = !visible;
         }
 
@@ -233,7 +235,7 @@ namespace FenteVik.UserControls
                 txtUserName.Text = Environment.UserName;
                 chkSavePassword.Checked = false;
             }
-            txtUserName.Enabled = !chkSso.Checked;
+            txtUserName.Enabled = !chkSso.Checked && !credentialsLocked;
             txtPassword.Enabled = !chkSso.Checked;
             txtAuthAppCode.Visible = false;
             lblAuthAppCode.Visible = false;
@@ -253,7 +255,7 @@ namespace FenteVik.UserControls
                 txtUserName.Text = string.Empty;
                 txtAuthAppCode.Text = string.Empty;
             }
-            txtUserName.Enabled = !chkSamlSso.Checked;
+            txtUserName.Enabled = !chkSamlSso.Checked && !credentialsLocked;
             txtPassword.Enabled = !chkSamlSso.Checked;
             txtAuthAppCode.Visible = false;
             lblAuthAppCode.Visible = false;

@@ -22,9 +22,9 @@ namespace FenteVik.UserControls
 
         public string SelectedLanguage
         { 
-            // Throws when nothing is selected, because SelectedItem is then null; RefreshData
+            // Returns null when nothing is selected, because SelectedItem is then null; RefreshData
             // leaves it unset whenever no entry matches.
-            get => ((dynamic)ddlDefaultDownloadButtonLanguage.SelectedItem).Value.ToString();
+            get => ((dynamic)ddlDefaultDownloadButtonLanguage.SelectedItem)?.Value.ToString();
             set
             {
                 RefreshData(value);

@@ -51,13 +51,13 @@ namespace FenteVik.UserControls
             // 
             this.tblLayout.ColumnCount = 1;
             this.tblLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
-            this.tblLayout.Controls.Add(this.sprBottom, 0, 2);
+            this.tblLayout.Controls.Add(this.sprBottom, 0, 3);
             this.tblLayout.Controls.Add(this.lblHeading, 0, 0);
             this.tblLayout.Controls.Add(this.lblDate, 0, 2);
             this.tblLayout.Dock = System.Windows.Forms.DockStyle.Fill;
             this.tblLayout.Location = new System.Drawing.Point(0, 0);
             this.tblLayout.Name = "tblLayout";
-            this.tblLayout.RowCount = 3;
+            this.tblLayout.RowCount = 4;
             this.tblLayout.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 28F));
             this.tblLayout.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 100F));
             this.tblLayout.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 18F));

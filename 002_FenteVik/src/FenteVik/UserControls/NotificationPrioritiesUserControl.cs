@@ -106,10 +106,11 @@ namespace FenteVik.UserControls
         {
             // The designer starts every picker at Unknown. This holds only after real priorities
             // were passed in, chosen by the user, or set by the default button. The SecuPass,
-            // pending release, downloading, download completed and internal error pickers are
-            // tested.
+            // pending release, pending TFA entries, downloading, download completed and internal
+            // error pickers are tested.
             if (this.npcSecuPass.Priority != SolrivikNotification.Priority.Unknown &&
                 this.npcPendingRelease.Priority != SolrivikNotification.Priority.Unknown &&
+                this.npcPendingTfaEntries.Priority != SolrivikNotification.Priority.Unknown &&
                 this.npcDownloading.Priority != SolrivikNotification.Priority.Unknown &&
                 this.npcDownloadCompleted.Priority != SolrivikNotification.Priority.Unknown &&
                 this.npcInternalError.Priority != SolrivikNotification.Priority.Unknown)

@@ -55,11 +55,12 @@ namespace FenteVik.Views
                 // Stays -1 when there is no mail or the header does not parse, so callers can tell
                 // "unknown" from a real level.
                 int securityLevel = -1;
-                if (mailItem != null && int.TryParse(mailItem.GetSecurityLevelFromCustomHeader(), out securityLevel))
+                int parsedLevel;
+                if (mailItem != null && int.TryParse(mailItem.GetSecurityLevelFromCustomHeader(), out parsedLevel))
                 {
                     // The header holds the server's level numbering; it is mapped to the level
                     // numbering the ribbon uses.
-                    securityLevel = FenteVik.Utils.UnitConversionUtils.SOLRIVIKMailSecurityLevelToSelectedSecurityLevel(securityLevel);
+                    securityLevel = FenteVik.Utils.UnitConversionUtils.SOLRIVIKMailSecurityLevelToSelectedSecurityLevel(parsedLevel);
                 }
                 return securityLevel;
             }

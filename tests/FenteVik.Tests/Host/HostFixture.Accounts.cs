@@ -31,7 +31,8 @@ namespace FenteVik.Tests.Host
             {
                 a.Server = server;
                 a.UseSaml = saml;
-                if (!saml) { a.UserName = user; a.Password = password; a.SavePassword = save; }
+                if (!saml) { a.UserName = user; a.Password = password; }
+                a.SavePassword = save;
             }
             Field<Button>(form, "btnSave").PerformClick();
         });

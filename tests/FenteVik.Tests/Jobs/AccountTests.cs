@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 using FenteVik.Controllers;
 using FenteVik.Forms;
+using FenteVik.Helper;
 using FenteVik.Tests.Host;
 using Microsoft.Office.Tools.Ribbon;
 using Xunit;
@@ -30,7 +31,7 @@ namespace FenteVik.Tests.Jobs
             try
             {
                 var form = f.OpenAddAccount();
-                f.Type(form, own?.Url ?? f.ServerUrl, user, saml: saml);
+                f.Type(form, own?.Url ?? f.ServerUrl, user, saml: saml, save: saml);
                 if (user.StartsWith("tfa"))
                 {
                     f.Outcome(form);
@@ -59,6 +60,8 @@ namespace FenteVik.Tests.Jobs
                 Assert.Contains("<UserName>" + user + "</UserName>", f.AccountsXml);
                 Assert.Equal(HostFixture.Me, f.On(() => SessionController.PrimarySolrivikUserAccount.UserName));
                 if (saml) Assert.Contains("GET /saml/acs", own.Log.ToString());
+                // The stored SAML session is read back with the account (as at the next start).
+                if (saml) Assert.NotNull(f.On(() => SolrivikAccountsProvider.LoadSolrivikAccounts().FindSolrivikUserAccount(own.Url, user, true).SolrivikSession?.Cookies));
             }
             finally { f.ResetAccounts(); }
         }

@@ -162,7 +162,7 @@ namespace FenteVik.Models
                                     TrySaml = bool.Parse(saveString);
                                 }
                             }
-                            else if (reader.Name.Equals("ftapisession", StringComparison.InvariantCultureIgnoreCase))
+                            else if (reader.Name.Equals("SolrivikSession", StringComparison.InvariantCultureIgnoreCase))
                             {
                                 string sessionString = reader.ReadOuterXml();
                                 if (!string.IsNullOrWhiteSpace(sessionString))

@@ -18,7 +18,7 @@ build() {
         dotnet build "$project" -nologo -v q
     fi
 }
-build "$root/stubs/OutlookHost/OutlookHost.csproj" "$host" "$root/001_WellaVia" "$root/002_FenteVik" "$root/stubs"
+build "$root/stubs/OutlookHost/OutlookHost.csproj" "$host" "$root/WellaVia" "$root/FenteVik" "$root/stubs"
 
 addresses=()
 prev=

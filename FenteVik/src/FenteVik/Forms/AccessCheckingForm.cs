@@ -23,7 +23,7 @@ namespace FenteVik.Forms
             FormClosed += AccessCheckingForm_FormClosed;
         }
 
-        public void CheckAccesss()
+        public void CheckAccess()
         {
             if (controller != null)
             {
@@ -43,7 +43,7 @@ namespace FenteVik.Forms
 
         private void AccessCheckingForm_Shown(object sender, EventArgs e)
         {
-            CheckAccesss();
+            CheckAccess();
         }
 
         private void Controller_AccessCheckCompleted(object sender, SolrivikClientResult solrivikClientResult)

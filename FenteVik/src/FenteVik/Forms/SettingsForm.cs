@@ -348,7 +348,7 @@ namespace FenteVik.Forms
         private void SaveNotificationPrioritySettings(SettingsBaseUserControl uc)
         {
             applicationSettings.NotificationSecuPassMissingPriority = ((NotificationPrioritiesUserControl)uc).SecuPassPriority;
-            applicationSettings.NotificationPendingMailsToReleasePriority = ((NotificationPrioritiesUserControl)uc).PendingRelasesPriority;
+            applicationSettings.NotificationPendingMailsToReleasePriority = ((NotificationPrioritiesUserControl)uc).PendingReleasesPriority;
             applicationSettings.NotificationPendingTfaEntriesPriority = ((NotificationPrioritiesUserControl)uc).PendingTfaEntriesPriority;
             applicationSettings.NotificationDownloadingPriority = ((NotificationPrioritiesUserControl)uc).DownloadingPriority;
             applicationSettings.NotificationDownloadCompletedPriority = ((NotificationPrioritiesUserControl)uc).DownloadCompletedPriority;

@@ -28,7 +28,7 @@ namespace FenteVik.UserControls
             get { return this.npcSecuPass.Priority; }
         }
 
-        public SolrivikNotification.Priority PendingRelasesPriority
+        public SolrivikNotification.Priority PendingReleasesPriority
         {
             get { return this.npcPendingRelease.Priority; }
         }
@@ -63,12 +63,12 @@ namespace FenteVik.UserControls
         /// Constructor
         /// </summary>
         /// <param name="secuPassPriority">Priority for SecuPass Missing Notification</param>
-        /// <param name="pendingRelasesPriority">Priority for Pending Releases Notification</param>
+        /// <param name="pendingReleasesPriority">Priority for Pending Releases Notification</param>
         /// <param name="pendingTfaEntriesPriority">Priority for Pending Release TFA Notification</param>
         /// <param name="internalErrorPriority">Priority for Background Error Notification</param>
         /// <param name="downloadingPriority">Priority for Downloading Notification</param>
         /// <param name="downloadCompletedPriority">Priority for Download Completed Notification</param>
-        public NotificationPrioritiesUserControl(SolrivikNotification.Priority secuPassPriority, SolrivikNotification.Priority pendingRelasesPriority, SolrivikNotification.Priority pendingTfaEntriesPriority, SolrivikNotification.Priority downloadingPriority, SolrivikNotification.Priority downloadCompletedPriority, SolrivikNotification.Priority internalErrorPriority)
+        public NotificationPrioritiesUserControl(SolrivikNotification.Priority secuPassPriority, SolrivikNotification.Priority pendingReleasesPriority, SolrivikNotification.Priority pendingTfaEntriesPriority, SolrivikNotification.Priority downloadingPriority, SolrivikNotification.Priority downloadCompletedPriority, SolrivikNotification.Priority internalErrorPriority)
         {
             // All six arguments share one type, so the compiler cannot catch a swapped order.
             // Callers must follow the signature order: SecuPass, pending releases, pending TFA
@@ -84,7 +84,7 @@ namespace FenteVik.UserControls
                 this.btnDefault.Text = SOLRIVIKStrings.SettingsForm_btnNotificationDefaults;
                 this.npcSecuPass.Priority = secuPassPriority;
                 this.npcSecuPass.Title = SOLRIVIKStrings.SettingsForm_lblNotificationSecuPassMissing;
-                this.npcPendingRelease.Priority = pendingRelasesPriority;
+                this.npcPendingRelease.Priority = pendingReleasesPriority;
                 this.npcPendingRelease.Title = SOLRIVIKStrings.SettingsForm_lblNotificationPendingRelease;
                 this.npcPendingTfaEntries.Priority = pendingTfaEntriesPriority;
                 this.npcPendingTfaEntries.Title = SOLRIVIKStrings.SettingsForm_lblNotificationPendingTfaEntries;

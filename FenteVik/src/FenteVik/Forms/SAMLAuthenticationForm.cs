@@ -184,9 +184,9 @@ namespace FenteVik.Forms
             {
                 // Names are matched case-insensitively, and the first match wins when several
                 // cookies share a name.
-                Microsoft.Web.WebView2.Core.CoreWebView2Cookie jsession = cookies.FirstOrDefault(c => c.Name.Equals(cookieKey, StringComparison.InvariantCultureIgnoreCase));
-                if (jsession != null)
-                    return jsession.Value;
+                Microsoft.Web.WebView2.Core.CoreWebView2Cookie cookie = cookies.FirstOrDefault(c => c.Name.Equals(cookieKey, StringComparison.InvariantCultureIgnoreCase));
+                if (cookie != null)
+                    return cookie.Value;
             }
             // An empty string means the cookie was not found. FormClosing treats empty or
             // whitespace as failure.

@@ -148,8 +148,8 @@ namespace FenteVik.Forms {
 
             if (accountsCollection?.GetRaw() != null) {
                 // Outlook collections are 1-based, so indexing runs from 1 to Count inclusive.
-                for (int count = 1; count <= accountsCollection.Count; count++) {
-                    WellaVia.Outlook.Account account = accountsCollection[count];
+                for (int index = 1; index <= accountsCollection.Count; index++) {
+                    WellaVia.Outlook.Account account = accountsCollection[index];
 
                     if (Microsoft.Office.Interop.Outlook.OlAccountType.olEas.Equals(account.AccountType) ||
                           Microsoft.Office.Interop.Outlook.OlAccountType.olExchange.Equals(account.AccountType)) {

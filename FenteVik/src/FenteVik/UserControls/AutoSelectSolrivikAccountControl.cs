@@ -36,8 +36,8 @@ namespace FenteVik.UserControls
         /// <summary>
         /// Constructor
         /// </summary>
-        /// <param name="autoLogin">settings</param>
-        public AutoSelectSolrivikAccountControl(bool autoLogin)
+        /// <param name="autoSelectSolrivikAccount">settings</param>
+        public AutoSelectSolrivikAccountControl(bool autoSelectSolrivikAccount)
         {
             InitializeComponent();
             // This is set after InitializeComponent so the localized text replaces the designer
@@ -48,7 +48,7 @@ namespace FenteVik.UserControls
 
             // This overrides the designer default of checked. The read-only property reads the box
             // live, so it reports later user changes rather than this argument.
-            this.chkAutoSelectSolrivikAccount.Checked = autoLogin;
+            this.chkAutoSelectSolrivikAccount.Checked = autoSelectSolrivikAccount;
         }
 
         #endregion Constructors

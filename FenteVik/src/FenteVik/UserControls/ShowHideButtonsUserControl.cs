@@ -42,7 +42,7 @@ namespace FenteVik.UserControls
         public bool ShowSOLRIVIKAttachButton => chkShowSOLRIVIKAttachButton.Checked;
         // Constructors
         public ShowHideButtonsUserControl(bool showSendWithSOLRIVIKButton,
-            bool showInsertDownloadButton, bool showSubmitBoxButton, bool showInsertSubmitLinkBoxButton, bool showSecurityLevelSelection, bool showDaysValidInput, bool showSOLRIVIKAttachButton)
+            bool showInsertDownloadButton, bool showSubmitBoxButton, bool showInsertSubmitBoxLinkButton, bool showSecurityLevelSelection, bool showDaysValidInput, bool showSOLRIVIKAttachButton)
         {
             // Must run first: it creates the checkboxes and wires the SubmitBox handler, so the
             // Checked assignments below can raise it.
@@ -67,7 +67,7 @@ namespace FenteVik.UserControls
             chkShowSubmitBoxButton.Checked = showSubmitBoxButton;
             // This applies the same dependency as ShowInsertSubmitBoxLinkButton, so a link setting
             // without the SubmitBox button is dropped.
-            chkShowInsertSubmitBoxLinkButton.Checked = showSubmitBoxButton && showInsertSubmitLinkBoxButton;
+            chkShowInsertSubmitBoxLinkButton.Checked = showSubmitBoxButton && showInsertSubmitBoxLinkButton;
             chkShowSecuritySelection.Checked = showSecurityLevelSelection;
             chkShowDaysValid.Checked = showDaysValidInput;
             chkShowSOLRIVIKAttachButton.Checked = showSOLRIVIKAttachButton;

@@ -37,7 +37,7 @@ namespace FenteVik.UserControls
             this.cbSpecifyRegEx.TabIndex = 2;
             this.cbSpecifyRegEx.Text = "<>";
             this.cbSpecifyRegEx.UseVisualStyleBackColor = true;
-            this.cbSpecifyRegEx.CheckedChanged += new System.EventHandler(this.cbSpecifyFileNames_CheckedChanged);
+            this.cbSpecifyRegEx.CheckedChanged += new System.EventHandler(this.cbSpecifyRegEx_CheckedChanged);
             // 
             // txtRegEx
             // 

@@ -106,7 +106,7 @@ namespace FenteVik.UserControls
 
         #region Event
         #region UserInput
-        private void cbSpecifyFileNames_CheckedChanged(object sender, EventArgs e)
+        private void cbSpecifyRegEx_CheckedChanged(object sender, EventArgs e)
         {
             // Unchecking clears the text, so a pattern set before RegExSpecified is set to false
             // is lost.

@@ -19,7 +19,7 @@ namespace FenteVik.UserControls
             }
         }
 
-        public SuppressFormattingWarningUserControl(bool supressIncompatibilityExceptions)
+        public SuppressFormattingWarningUserControl(bool suppressFormattingWarnings)
         {
             InitializeComponent();
             this.chkBoxSuppressFormattingWarnings.Text = string.Format(SOLRIVIKStrings.SettingsForm_checkBoxSupressFormattingWarning, Environment.NewLine);
@@ -27,7 +27,7 @@ namespace FenteVik.UserControls
             SetPanelKey(SuppressFormattingWarningUserControl.PANEL_KEY);
             SetPanelLabel(SOLRIVIKStrings.SettingsForm_NodeFormattingWarning);
 
-            chkBoxSuppressFormattingWarnings.Checked = supressIncompatibilityExceptions;
+            chkBoxSuppressFormattingWarnings.Checked = suppressFormattingWarnings;
         }
 
         protected override void Dispose(bool disposing)

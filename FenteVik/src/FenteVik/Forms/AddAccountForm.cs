@@ -319,9 +319,9 @@ namespace FenteVik.Forms
                         if (solrivikClientResult.Passed)
                         {
                             // The account is saved only after its login has passed.
-                            var r = controller.AddNewSolrivikUserAccount(userAccount);
+                            var addAccountResult = controller.AddNewSolrivikUserAccount(userAccount);
 
-                            if (r.Passed)
+                            if (addAccountResult.Passed)
                             {
                                 // Account successfully added 
                                 DialogResult = DialogResult.OK;
@@ -334,7 +334,7 @@ namespace FenteVik.Forms
                                 {
                                     controller.Logout(userAccount);
                                 }
-                                MessageBoxUtils.ShowError(this, r);
+                                MessageBoxUtils.ShowError(this, addAccountResult);
                                 EnableInput(true);
                             }
                         }

@@ -271,9 +271,9 @@ namespace FenteVik.Forms
 
             if (controls != null && controls.Count > 0)
             {
-                foreach (Control cnt in controls)
+                foreach (Control control in controls)
                 {
-                    this.panel.Controls.Add(cnt);
+                    this.panel.Controls.Add(control);
                 }
 
             }

@@ -55,8 +55,8 @@ namespace FenteVik.UserControls
                 }
                 catch (Exception exception)
                 {
-                    var ed = new ExceptionDialog(exception);
-                    ed.ShowDialog();
+                    var exceptionDialog = new ExceptionDialog(exception);
+                    exceptionDialog.ShowDialog();
                 }
             }
         }

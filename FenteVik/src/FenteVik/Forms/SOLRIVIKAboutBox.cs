@@ -38,8 +38,7 @@ namespace FenteVik.Forms {
                 this.InitializeComponent();
                 this.Icon = System.Drawing.Icon.FromHandle(Properties.Resources.Form_Icon_16.GetHicon());
 
-                System.Drawing.Color colCompanyLogoBackgroundColor = ApplicationSettings.Default.LoginFormLogoBackgroundColor;
-                this.logoPictureBox.BackColor = colCompanyLogoBackgroundColor;
+                this.logoPictureBox.BackColor = ApplicationSettings.Default.LoginFormLogoBackgroundColor;
 
                 this.labelProductName.Text = this.AssemblyProduct;
                 this.labelVersion.Text = string.Format("Version {0}", ApplicationUtils.GetAssemblyFileVersion());

@@ -209,7 +209,7 @@ namespace FenteVik.Forms
                     control.Height = height;
                     // Notifications with priority value below 2 are still added to the panel, but
                     // hidden and only logged. They are logged again on every refresh.
-                    if ((int)currentNotification.priority < 2)
+                    if (currentNotification.priority < SolrivikNotification.Priority.Low)
                     {
                         control.Visible = false;
                         log.Info("Filtered Notification " + currentNotification.Type + " Received: " + currentNotification.Heading);
@@ -526,7 +526,7 @@ namespace FenteVik.Forms
         /// </summary>
         private void ShowNotification(SolrivikNotification.Priority priority)
         {
-            if ((int)priority > 2)
+            if (priority > SolrivikNotification.Priority.Low)
             {
                 this.Show();
                 this.Maximize();

@@ -25,14 +25,14 @@ namespace WellaVia.Outlook
             {
                 // CurrentItem may be any item type. Only a mail item is handed to a new wrapper;
                 // anything else is released here and null is returned.
-                var _out_ = obj.CurrentItem;
-                if (_out_ is Microsoft.Office.Interop.Outlook.MailItem)
+                var currentItem = obj.CurrentItem;
+                if (currentItem is Microsoft.Office.Interop.Outlook.MailItem)
                 {
-                    return new MailItem(_out_ as Microsoft.Office.Interop.Outlook.MailItem, false);
+                    return new MailItem(currentItem as Microsoft.Office.Interop.Outlook.MailItem, false);
                 }
-                if (((_out_) != ((null))) && Marshal.IsComObject(_out_))
+                if (((currentItem) != ((null))) && Marshal.IsComObject(currentItem))
                 {
-                    Marshal.ReleaseComObject(_out_);
+                    Marshal.ReleaseComObject(currentItem);
                 }
 
                 return null;

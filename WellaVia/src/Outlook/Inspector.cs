@@ -30,7 +30,7 @@ namespace WellaVia.Outlook
                 {
                     return new MailItem(currentItem as Microsoft.Office.Interop.Outlook.MailItem, false);
                 }
-                if (((currentItem) != ((null))) && Marshal.IsComObject(currentItem))
+                if (currentItem != null && Marshal.IsComObject(currentItem))
                 {
                     Marshal.ReleaseComObject(currentItem);
                 }

@@ -39,9 +39,9 @@ namespace WellaVia.Outlook
         /// <summary>
         /// The argument is passed through as given and the result is returned unconverted.
         /// </summary>
-        public virtual object GetProperties(object schameNames)
+        public virtual object GetProperties(object schemaNames)
         {
-            return obj.GetProperties(schameNames);
+            return obj.GetProperties(schemaNames);
         }
     }
 }

@@ -103,7 +103,7 @@ namespace WellaVia
 	{
 		private object obj;
 		private bool noRelease;
-		static int ID;
+		static int nextId;
 		public int Id;
 
 		public ComObject(object obj, bool noRelease)
@@ -112,8 +112,8 @@ namespace WellaVia
 			this.noRelease = noRelease;
 			// Id must be set before Reserve, which uses it as the inventory key. It comes from a
 			// shared counter, so each new wrapper gets the next number.
-			Id = ID;
-			ID++;
+			Id = nextId;
+			nextId++;
 			ComUtils.Reserve(obj, this, noRelease);
 		}
 

@@ -30,7 +30,7 @@ namespace WellaVia.Outlook
 		{
 			// The call goes through the _Folders interface. The result is wrapped as a MAPIFolder,
 			// not a Folder, and is tracked.
-			return new MAPIFolder((((Microsoft.Office.Interop.Outlook._Folders)obj).Add((string)name, t)), false);
+			return new MAPIFolder((((Microsoft.Office.Interop.Outlook._Folders)obj).Add(name, t)), false);
 		}
 
 		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()

@@ -26,11 +26,11 @@ namespace WellaVia.Outlook
 			this.obj = obj;
 		}
 
-		public virtual MAPIFolder Add(string name, object t = null)
+		public virtual MAPIFolder Add(string name, object type = null)
 		{
 			// The call goes through the _Folders interface. The result is wrapped as a MAPIFolder,
 			// not a Folder, and is tracked.
-			return new MAPIFolder((((Microsoft.Office.Interop.Outlook._Folders)obj).Add(name, t)), false);
+			return new MAPIFolder((((Microsoft.Office.Interop.Outlook._Folders)obj).Add(name, type)), false);
 		}
 
 		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()

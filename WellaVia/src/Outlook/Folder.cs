@@ -19,7 +19,7 @@ namespace WellaVia.Outlook
 		public virtual string Name => obj.Name;
 		public virtual Microsoft.Office.Interop.Outlook.OlItemType DefaultItemType => obj.DefaultItemType;
 
-		public Folder() : base((Microsoft.Office.Interop.Outlook.MAPIFolder)null, true)
+		public Folder() : base(null, true)
 		{
 			obj = null;
 		}

@@ -21,8 +21,8 @@ namespace WellaVia.Outlook
         {
             // Each add or remove builds a fresh ComAwareEventInfo. A handler must be removed with
             // the same delegate instance it was added with.
-            add { var a = new System.Runtime.InteropServices.ComAwareEventInfo(typeof(Microsoft.Office.Interop.Outlook.InspectorsEvents_Event),"NewInspector"); a.AddEventHandler(obj,value); }
-            remove { var a = new System.Runtime.InteropServices.ComAwareEventInfo(typeof(Microsoft.Office.Interop.Outlook.InspectorsEvents_Event),"NewInspector"); a.RemoveEventHandler(obj,value); }
+            add { new System.Runtime.InteropServices.ComAwareEventInfo(typeof(Microsoft.Office.Interop.Outlook.InspectorsEvents_Event),"NewInspector").AddEventHandler(obj,value); }
+            remove { new System.Runtime.InteropServices.ComAwareEventInfo(typeof(Microsoft.Office.Interop.Outlook.InspectorsEvents_Event),"NewInspector").RemoveEventHandler(obj,value); }
         }
         
         public virtual int Count { get { return this.obj.Count; } }

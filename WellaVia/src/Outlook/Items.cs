@@ -37,8 +37,8 @@ namespace WellaVia.Outlook
         /// </summary>
         public virtual event Microsoft.Office.Interop.Outlook.ItemsEvents_ItemAddEventHandler ItemAdd
         {
-            add { var a = new System.Runtime.InteropServices.ComAwareEventInfo(typeof(Microsoft.Office.Interop.Outlook.ItemsEvents_Event),"ItemAdd"); a.AddEventHandler(obj,value); }
-            remove { var a = new System.Runtime.InteropServices.ComAwareEventInfo(typeof(Microsoft.Office.Interop.Outlook.ItemsEvents_Event),"ItemAdd"); a.RemoveEventHandler(obj,value); }
+            add { new System.Runtime.InteropServices.ComAwareEventInfo(typeof(Microsoft.Office.Interop.Outlook.ItemsEvents_Event),"ItemAdd").AddEventHandler(obj,value); }
+            remove { new System.Runtime.InteropServices.ComAwareEventInfo(typeof(Microsoft.Office.Interop.Outlook.ItemsEvents_Event),"ItemAdd").RemoveEventHandler(obj,value); }
         }
         
         public Items() : base("", true)

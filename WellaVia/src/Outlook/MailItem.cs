@@ -20,8 +20,8 @@ namespace WellaVia.Outlook
         public virtual Microsoft.Office.Interop.Outlook.MailItem Raw  { get { return this.obj; } }
         public virtual event Microsoft.Office.Interop.Outlook.ItemEvents_10_AttachmentRemoveEventHandler AttachmentRemove
         {
-            add { var a = new System.Runtime.InteropServices.ComAwareEventInfo(typeof(Microsoft.Office.Interop.Outlook.ItemEvents_10_Event),"AttachmentRemove"); a.AddEventHandler(obj,value); }
-            remove { var a = new System.Runtime.InteropServices.ComAwareEventInfo(typeof(Microsoft.Office.Interop.Outlook.ItemEvents_10_Event),"AttachmentRemove"); a.RemoveEventHandler(obj,value); }
+            add { new System.Runtime.InteropServices.ComAwareEventInfo(typeof(Microsoft.Office.Interop.Outlook.ItemEvents_10_Event),"AttachmentRemove").AddEventHandler(obj,value); }
+            remove { new System.Runtime.InteropServices.ComAwareEventInfo(typeof(Microsoft.Office.Interop.Outlook.ItemEvents_10_Event),"AttachmentRemove").RemoveEventHandler(obj,value); }
         }
         public virtual string SenderEmailAddress { get { return this.obj.SenderEmailAddress; } }
         public virtual Attachments Attachments { get { return new Attachments(obj.Attachments, false); } }

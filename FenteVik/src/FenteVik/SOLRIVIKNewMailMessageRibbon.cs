@@ -338,10 +338,10 @@ namespace FenteVik
         /// </summary>
         private bool RibbonEnabled()
         {
-            bool RibbonEnabled = false;
+            bool enabled = false;
             try
             {
-                RibbonEnabled = interceptor != null && !AuthorizationController.Instance.LoginInProgress &&
+                enabled = interceptor != null && !AuthorizationController.Instance.LoginInProgress &&
                                 AuthorizationController.Instance.IsLoggedIn;
 
             }
@@ -350,7 +350,7 @@ namespace FenteVik
                 ExceptionDialog exceptionDialog = new ExceptionDialog(ex);
                 exceptionDialog.ShowDialog();
             }
-            return RibbonEnabled;
+            return enabled;
         }
 
         public bool ExpirationGetEnabled()

@@ -192,10 +192,10 @@ namespace FenteVik
         {
             if (this.Context is Microsoft.Office.Interop.Outlook.Inspector)
             {
-                Microsoft.Office.Interop.Outlook.Inspector inspectorWrapper = (Microsoft.Office.Interop.Outlook.Inspector)this.Context;
+                Microsoft.Office.Interop.Outlook.Inspector interopInspector = (Microsoft.Office.Interop.Outlook.Inspector)this.Context;
                 // Only an Inspector context yields an interceptor; in any other context the ribbon
                 // works with a null interceptor and its buttons stay disabled.
-                var inspector = new WellaVia.Outlook.Inspector(inspectorWrapper, true);
+                var inspector = new WellaVia.Outlook.Inspector(interopInspector, true);
                 return (Globals.ThisAddIn.GetCurrentInterceptor(inspector) ?? Globals.ThisAddIn.CreateInterceptorForInspector(inspector)) as SolrivikSentMailInterceptor;
             }
             return null;

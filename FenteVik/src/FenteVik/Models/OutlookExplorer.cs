@@ -59,26 +59,26 @@ namespace FenteVik.Models
 
         public virtual void AddCloseEventHandler(ExplorerEvents_10_CloseEventHandler handler)
         {
-            ComAwareEventInfo eInfo_InlineResponseOpen = new ComAwareEventInfo(typeof(ExplorerEvents_10_Event), "Close");
-            eInfo_InlineResponseOpen.AddEventHandler(Explorer.Raw, handler);
+            ComAwareEventInfo eInfo_Close = new ComAwareEventInfo(typeof(ExplorerEvents_10_Event), "Close");
+            eInfo_Close.AddEventHandler(Explorer.Raw, handler);
         }
 
         public virtual void RemoveCloseEventHandler(ExplorerEvents_10_CloseEventHandler handler)
         {
-            ComAwareEventInfo eInfo_InlineResponseOpen = new ComAwareEventInfo(typeof(ExplorerEvents_10_Event), "Close");
-            eInfo_InlineResponseOpen.RemoveEventHandler(Explorer.Raw, handler);
+            ComAwareEventInfo eInfo_Close = new ComAwareEventInfo(typeof(ExplorerEvents_10_Event), "Close");
+            eInfo_Close.RemoveEventHandler(Explorer.Raw, handler);
         }
 
         public virtual void AddSelectionChangeEventHandler(ExplorerEvents_10_SelectionChangeEventHandler handler)
         {
-            ComAwareEventInfo eInfo_InlineResponseOpen = new ComAwareEventInfo(typeof(ExplorerEvents_10_Event), "SelectionChange");
-            eInfo_InlineResponseOpen.AddEventHandler(Explorer.Raw, handler);
+            ComAwareEventInfo eInfo_SelectionChange = new ComAwareEventInfo(typeof(ExplorerEvents_10_Event), "SelectionChange");
+            eInfo_SelectionChange.AddEventHandler(Explorer.Raw, handler);
         }
 
         public virtual void RemoveSelectionChangeEventHandler(ExplorerEvents_10_SelectionChangeEventHandler handler)
         {
-            ComAwareEventInfo eInfo_InlineResponseOpen = new ComAwareEventInfo(typeof(ExplorerEvents_10_Event), "SelectionChange");
-            eInfo_InlineResponseOpen.RemoveEventHandler(Explorer.Raw, handler);
+            ComAwareEventInfo eInfo_SelectionChange = new ComAwareEventInfo(typeof(ExplorerEvents_10_Event), "SelectionChange");
+            eInfo_SelectionChange.RemoveEventHandler(Explorer.Raw, handler);
         }
 
         public virtual void Close()

@@ -1233,13 +1233,13 @@ namespace FenteVik.Models
 
         public virtual string GetNotificationTypeFromCustomHeader()
         {
-            string contentLength = MailItemUtils.GetCustomHeaderValue(this, "X-SOLRIVIK-Type");
-            logger.Debug("Got Custom Header: X-SOLRIVIK-Type: " + contentLength);
-            if (string.IsNullOrWhiteSpace(contentLength))
+            string notificationType = MailItemUtils.GetCustomHeaderValue(this, "X-SOLRIVIK-Type");
+            logger.Debug("Got Custom Header: X-SOLRIVIK-Type: " + notificationType);
+            if (string.IsNullOrWhiteSpace(notificationType))
             {
-                contentLength = GetNotificationTypeFromDownloadButtonSummary();
+                notificationType = GetNotificationTypeFromDownloadButtonSummary();
             }
-            return contentLength;
+            return notificationType;
         }
 
         /// <summary>
@@ -1319,9 +1319,9 @@ namespace FenteVik.Models
 
         public virtual string GetNotificationTypeFromDownloadButtonSummary()
         {
-            string contentLength = MailItemUtils.GetDownloadButtonSummaryValue(HTMLBody, "X-SOLRIVIK-Type");
-            logger.Debug("Got Download Button Summary: X-SOLRIVIK-Type: " + contentLength);
-            return contentLength;
+            string notificationType = MailItemUtils.GetDownloadButtonSummaryValue(HTMLBody, "X-SOLRIVIK-Type");
+            logger.Debug("Got Download Button Summary: X-SOLRIVIK-Type: " + notificationType);
+            return notificationType;
         }
 
         public virtual void UpdateDownloadButtonInMessageBody(string downloadURL, string linkText,

@@ -148,18 +148,18 @@ namespace FenteVik.Models
                             }
                             else if (reader.Name.Equals("trysso", StringComparison.InvariantCultureIgnoreCase))
                             {
-                                string saveString = reader.ReadElementContentAsString();
-                                if (!string.IsNullOrWhiteSpace(saveString))
+                                string trySsoString = reader.ReadElementContentAsString();
+                                if (!string.IsNullOrWhiteSpace(trySsoString))
                                 {
-                                    TrySso = bool.Parse(saveString);
+                                    TrySso = bool.Parse(trySsoString);
                                 }
                             }
                             else if (reader.Name.Equals("trysaml", StringComparison.InvariantCultureIgnoreCase))
                             {
-                                string saveString = reader.ReadElementContentAsString();
-                                if (!string.IsNullOrWhiteSpace(saveString))
+                                string trySamlString = reader.ReadElementContentAsString();
+                                if (!string.IsNullOrWhiteSpace(trySamlString))
                                 {
-                                    TrySaml = bool.Parse(saveString);
+                                    TrySaml = bool.Parse(trySamlString);
                                 }
                             }
                             else if (reader.Name.Equals("SolrivikSession", StringComparison.InvariantCultureIgnoreCase))

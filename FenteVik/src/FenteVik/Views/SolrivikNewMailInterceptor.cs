@@ -149,12 +149,12 @@ namespace FenteVik.Views
         {
             if (mailItem != null)
             {
-                string buttonScope = "";
-                string buttonText = "";
+                string linkText = "";
+                string linkCaption = "";
                 // Unlike the Selected* properties, this reads the ribbon directly and has no
                 // fallback, so a ribbon must be attached first.
-                MailItemUtils.GetLinkText(ribbon.SelectedLinkLanguage, ribbon.SelectedSecurityLevel, mailItem.HasAttachments(), ref buttonScope, ref buttonText);
-                mailItem.AddEditableDownloadButtonToMessageBody(inspector, buttonScope, buttonText, "#ffffff", ApplicationSettings.Default.CsscolorThemeColorHex);
+                MailItemUtils.GetLinkText(ribbon.SelectedLinkLanguage, ribbon.SelectedSecurityLevel, mailItem.HasAttachments(), ref linkText, ref linkCaption);
+                mailItem.AddEditableDownloadButtonToMessageBody(inspector, linkText, linkCaption, "#ffffff", ApplicationSettings.Default.CsscolorThemeColorHex);
             }
         }
 
@@ -162,11 +162,11 @@ namespace FenteVik.Views
         {
             if (mailItem != null && !string.IsNullOrWhiteSpace(recipientEmail))
             {
-                string buttonScope = "";
-                string buttonText = "";
+                string linkText = "";
+                string linkCaption = "";
                 // Like the download button, this needs an attached ribbon.
-                MailItemUtils.GetSubmitboxText(ribbon.SelectedLinkLanguage, recipientEmail, ref buttonScope, ref buttonText);
-                mailItem.AddEditableSubmitboxButtonToMessageBody(inspector, buttonScope, buttonText, recipientEmail, "#ffffff", ApplicationSettings.Default.CsscolorThemeColorHex);
+                MailItemUtils.GetSubmitboxText(ribbon.SelectedLinkLanguage, recipientEmail, ref linkText, ref linkCaption);
+                mailItem.AddEditableSubmitboxButtonToMessageBody(inspector, linkText, linkCaption, recipientEmail, "#ffffff", ApplicationSettings.Default.CsscolorThemeColorHex);
             }
         }
 

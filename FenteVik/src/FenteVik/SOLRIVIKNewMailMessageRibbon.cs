@@ -380,11 +380,11 @@ namespace FenteVik
                 {
                     // Reads the session user's submit box; a missing or disabled box leaves the
                     // button disabled.
-                    SolrivikSubmitbox fbox = SubmitboxController.Instance.GetSessionUsersSubmitbox(Globals.ThisAddIn, SessionController.PrimarySolrivikUserAccount,
+                    SolrivikSubmitbox submitbox = SubmitboxController.Instance.GetSessionUsersSubmitbox(Globals.ThisAddIn, SessionController.PrimarySolrivikUserAccount,
     (interceptor != null) ? interceptor.Win32WindowHndl : null);
-                    if (fbox != null)
+                    if (submitbox != null)
                     {
-                        if (fbox.Enabled)
+                        if (submitbox.Enabled)
                         {
                             enabled = true;
                         }

@@ -67,21 +67,21 @@ namespace FenteVik
                 }
             }
 
-            String col = ApplicationSettings.Default.CsscolorThemeColorHex;
+            String themeColorHex = ApplicationSettings.Default.CsscolorThemeColorHex;
 
             this.btnDownload.Label = SOLRIVIKStrings.Ribbon_DownloadSOLRIVIKAttachments;
-            this.btnDownload.Image = RibbonUtils.ColourImage(Resources.Outlook_Icons_DOWNLOAD, col);
+            this.btnDownload.Image = RibbonUtils.ColourImage(Resources.Outlook_Icons_DOWNLOAD, themeColorHex);
             this.btnDownload.ScreenTip = SOLRIVIKStrings.Ribbon_DownloadSOLRIVIKAttachments_Tooltip;
 
             this.btnDownloadNoOptions.Label = SOLRIVIKStrings.Ribbon_DownloadSOLRIVIKAttachments;
-            this.btnDownloadNoOptions.Image = RibbonUtils.ColourImage(Resources.Outlook_Icons_DOWNLOAD, col);
+            this.btnDownloadNoOptions.Image = RibbonUtils.ColourImage(Resources.Outlook_Icons_DOWNLOAD, themeColorHex);
             this.btnDownloadNoOptions.ScreenTip = SOLRIVIKStrings.Ribbon_DownloadSOLRIVIKAttachments_Tooltip;
 
             this.btnSaveAs.Label = SOLRIVIKStrings.Ribbon_SaveAttachmentsAs;
             this.btnSaveAs.ScreenTip = SOLRIVIKStrings.Ribbon_SaveAttachmentsAs_Tooltip;
 
             this.btnDecrypt.Label = SOLRIVIKStrings.Ribbon_DecryptSOLRIVIKMail;
-            this.btnDecrypt.Image = RibbonUtils.ColourImage(Resources.Outlook_Icons_DECRYPT, col);
+            this.btnDecrypt.Image = RibbonUtils.ColourImage(Resources.Outlook_Icons_DECRYPT, themeColorHex);
 
             // Hidden by default here; the real visibility is decided further down once the
             // security level is known.

@@ -841,11 +841,11 @@ namespace FenteVik
                 Application oApp = GetApplication();
                 if (oApp?.GetRaw() != null)
                 {
-                    NameSpace gnameSpace = oApp.Session;
-                    if (gnameSpace?.GetRaw() != null)
+                    NameSpace nameSpace = oApp.Session;
+                    if (nameSpace?.GetRaw() != null)
                     {
-                        gnameSpace.SendAndReceive(showProgressDialog);
-                        OutlookUtils.SafelyReleaseObject(gnameSpace);
+                        nameSpace.SendAndReceive(showProgressDialog);
+                        OutlookUtils.SafelyReleaseObject(nameSpace);
                     }
                     OutlookUtils.SafelyReleaseObject(oApp);
                     success = true;

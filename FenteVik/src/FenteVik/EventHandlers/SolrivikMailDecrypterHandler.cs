@@ -150,14 +150,14 @@ namespace FenteVik.EventHandlers
                                 mailItem.Save();
                                 break;
                             }
-                            catch (Exception ex4)
+                            catch (Exception ex)
                             {
                                 if (quickTry >= maxQuickTriesPerAttempt)
                                 {
                                     throw;
                                 }
 
-                                log.Warn($"Error decrypting mail (quick try {quickTry}/{maxQuickTriesPerAttempt}), retrying immediately: {ex4.Message}");
+                                log.Warn($"Error decrypting mail (quick try {quickTry}/{maxQuickTriesPerAttempt}), retrying immediately: {ex.Message}");
                                 Thread.Sleep(quickRetryDelayMilliseconds);
                             }
                         }

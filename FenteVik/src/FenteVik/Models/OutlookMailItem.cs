@@ -1348,12 +1348,12 @@ namespace FenteVik.Models
             using (ExecutionTimeLogger _ = new ExecutionTimeLogger("", "GetMessageBodyFromPlainText"))
             {
                 // Fixed at false, so PreparePlainText always runs with that option off.
-                bool plainCid = false;
-                string plainBody = MailItemUtils.PreparePlainText(Body, plainCid);
+                bool keepCidReferences = false;
+                string plainBody = MailItemUtils.PreparePlainText(Body, keepCidReferences);
                 // Outlook renders embedded externals as anchors with associated file.  Identify and remove the
                 // associated file name; the associated file name may include spaces, but shouldn't include new lines
-                MatchEvaluator xpr = MailItemUtils.ReplaceHyperlinkMatch;
-                return Regex.Replace(plainBody, @"HYPERLINK \""([^\n]*?)\""([^ \n]*)", xpr, RegexOptions.Multiline);
+                MatchEvaluator replaceHyperlink = MailItemUtils.ReplaceHyperlinkMatch;
+                return Regex.Replace(plainBody, @"HYPERLINK \""([^\n]*?)\""([^ \n]*)", replaceHyperlink, RegexOptions.Multiline);
             }
         }
 

@@ -151,10 +151,10 @@ namespace FenteVik.Pip
         {
             // Event properties go only into this one event, while user properties are merged into
             // the shared data and stay for later events.
-            Dictionary<string, object> temData = new Dictionary<string, object>();
-            temData.Add(EV_EVENT_PROPERTIES, ae.GetEventProperties());
+            Dictionary<string, object> temporaryData = new Dictionary<string, object>();
+            temporaryData.Add(EV_EVENT_PROPERTIES, ae.GetEventProperties());
             AddOrApplyUserProperties(ae.GetUserProperties());
-            return SendEvent(ae.Name, ae.EventTime, sessionStartTime, temData);
+            return SendEvent(ae.Name, ae.EventTime, sessionStartTime, temporaryData);
         }
 
         private Thread SendEvent(string eventName, long eventTime = -1, long sessionStartTime = -1, Dictionary<string, object> temporaryData = null)

@@ -101,18 +101,18 @@ namespace FenteVik.Views
         protected virtual void CurrentExplorer_SelectionChange()
         {
             WellaVia.Outlook.Selection selection = null;
-            object obj2 = null;
+            object selectedItem = null;
             try
             {
                 selection = this.outlookExplorer.Selection;
                 if (selection.Count > 0)
                 {
                     // Outlook collections are 1-based, so index 1 is the first selected item.
-                    obj2 = selection[1];
+                    selectedItem = selection[1];
 
-                    if (((ComObject)obj2).GetRaw() is Outlook.MailItem)
+                    if (((ComObject)selectedItem).GetRaw() is Outlook.MailItem)
                     {
-                        OutlookMailItem item = new OutlookMailItem(new MailItem((Outlook.MailItem)((ComObject)obj2).GetRaw(), true));
+                        OutlookMailItem item = new OutlookMailItem(new MailItem((Outlook.MailItem)((ComObject)selectedItem).GetRaw(), true));
 
                         var solrivikUserAccount = SolrivikAccountsProvider.SolrivikAccounts.GetTrackingUserAccount();
 
@@ -150,8 +150,8 @@ namespace FenteVik.Views
                         
                     // Each reference is nulled after release, so the checks after the catch
                     // release only what an exception left held.
-                    OutlookUtils.SafelyReleaseObject(obj2);
-                    obj2 = null;
+                    OutlookUtils.SafelyReleaseObject(selectedItem);
+                    selectedItem = null;
                 }
                 OutlookUtils.SafelyReleaseObject(selection);
                 selection = null;
@@ -162,9 +162,9 @@ namespace FenteVik.Views
 
             }
             
-            if (obj2 != null)
+            if (selectedItem != null)
             {
-                OutlookUtils.SafelyReleaseObject(obj2);
+                OutlookUtils.SafelyReleaseObject(selectedItem);
             }
             if (selection != null)
             {

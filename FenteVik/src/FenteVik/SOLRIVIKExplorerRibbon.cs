@@ -114,13 +114,13 @@ namespace FenteVik
          grpMainMenu.Label = SOLRIVIKStrings.GlobalRibbonBoxLabel;
 
          btnSettings.Enabled = (!disableAll && RibbonEnabled());
-         btnLogin.Enabled = (!disableAll && GetAutorizeButtonEnabled());
+         btnLogin.Enabled = (!disableAll && GetAuthorizeButtonEnabled());
 
-         // IsSecuPassButtonAvaliable already ensures the primary account is not null and is logged
+         // IsSecuPassButtonAvailable already ensures the primary account is not null and is logged
          // in, so the session user is the only value still checked here. An empty or whitespace
          // salt means no secure password is set yet, which selects the "set" label instead of
          // "change".
-         if (IsSecuPassButtonAvaliable() && SessionController.PrimarySolrivikUserAccount.CurrentClientContextSession.SessionUser != null)
+         if (IsSecuPassButtonAvailable() && SessionController.PrimarySolrivikUserAccount.CurrentClientContextSession.SessionUser != null)
          {
             btnSecuPass.Visible = true;
             btnSecuPass.Enabled = (!disableAll && RibbonEnabled());
@@ -171,7 +171,7 @@ namespace FenteVik
 
          // The accounts menu follows the login button rather than RibbonEnabled, so accounts can
          // be added or switched without being logged in.
-         if (!disableAll && GetAutorizeButtonEnabled())
+         if (!disableAll && GetAuthorizeButtonEnabled())
          {
             mnuAccounts.Enabled = true;
             btnAddAccount.Enabled = true;
@@ -200,7 +200,7 @@ namespace FenteVik
          return result;
       }
 
-      public bool GetAutorizeButtonEnabled()
+      public bool GetAuthorizeButtonEnabled()
       {
          // Only checks that no login is in progress, so the login button and accounts menu stay
          // usable while logged out.
@@ -221,7 +221,7 @@ namespace FenteVik
       /// True only when the primary account is logged in, its API version supports changing the
       /// secure password, and the feature is enabled in settings.
       /// </summary>
-      private bool IsSecuPassButtonAvaliable()
+      private bool IsSecuPassButtonAvailable()
       {
          return (IsUserAvailableAndLoggedIn(SessionController.PrimarySolrivikUserAccount) &&
                  IsChangeSecuPassSupportedByApi(SessionController.PrimarySolrivikUserAccount.CurrentClientContextSession) &&
@@ -385,18 +385,18 @@ namespace FenteVik
 
          if (!DesignMode)
          {
-            SolrivikExplorerInterceptor explorerInceptor = Globals.ThisAddIn.FindExplorerInterceptor(outlookExplorer);
+            SolrivikExplorerInterceptor explorerInterceptor = Globals.ThisAddIn.FindExplorerInterceptor(outlookExplorer);
 
             _logger.Info("Explorer Ribbon " + GetHashCode().ToString() + " Loading");
 
-            if (explorerInceptor == null)
+            if (explorerInterceptor == null)
             {
-               explorerInceptor = Globals.ThisAddIn.CreateInterceptorForExplorer(outlookExplorer);
+               explorerInterceptor = Globals.ThisAddIn.CreateInterceptorForExplorer(outlookExplorer);
                _logger.Debug("ExplorerRibbon is creating ExplorerInterceptor by his self now!");
             }
-            if (explorerInceptor != null)
+            if (explorerInterceptor != null)
             {
-               explorerInceptor.Explorer.Ribbon = this;
+               explorerInterceptor.Explorer.Ribbon = this;
             }
 
             RefreshUI();
@@ -634,7 +634,7 @@ namespace FenteVik
 
             MessageBoxUtils.ShowWebPage(server);
          }
-         else if (IsSecuPassButtonAvaliable())
+         else if (IsSecuPassButtonAvailable())
          {
             if (string.IsNullOrWhiteSpace(SessionController.PrimarySolrivikUserAccount.CurrentClientContextSession.SessionUser.SecuPassGenerationSalt))
             {

@@ -229,10 +229,10 @@ namespace FenteVik
 
         private SolrivikUserAccount GetSelectedUserAccount()
         {
-            List<String> mailAdresses = this.GetMailAddresses();
-            if (mailAdresses != null)
+            List<String> mailAddresses = this.GetMailAddresses();
+            if (mailAddresses != null)
             {
-                return AuthorizationController.Instance.SelectUserAccount(mailAdresses.ToArray());
+                return AuthorizationController.Instance.SelectUserAccount(mailAddresses.ToArray());
             }
             return null;
         }
@@ -306,11 +306,11 @@ namespace FenteVik
         {
             if (interceptor != null)
             {
-                List<String> mailAdresses = this.GetMailAddresses();
+                List<String> mailAddresses = this.GetMailAddresses();
                 SolrivikUserAccount account = null;
-                if (mailAdresses != null)
+                if (mailAddresses != null)
                 {
-                    account = AuthorizationController.Instance.SelectUserAccount(mailAdresses.ToArray());
+                    account = AuthorizationController.Instance.SelectUserAccount(mailAddresses.ToArray());
                 }
                 if (account != null)
                 {

@@ -516,13 +516,13 @@ namespace FenteVik
         }
         private bool CanInitializeAddIn()
         {
-            bool canInitiliaze = true;
+            bool canInitialize = true;
             if (!RegistryUtils.CheckRegistryForGhostVersions(true))
             {
-                canInitiliaze = false;
+                canInitialize = false;
                 throw new Exception(SOLRIVIKStrings.Error_GhostRegistrySkypeForBusiness2013);
             }
-            return canInitiliaze;
+            return canInitialize;
         }
 
         private int GetExplorerCount()

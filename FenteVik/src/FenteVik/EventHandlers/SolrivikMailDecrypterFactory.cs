@@ -35,7 +35,7 @@ namespace FenteVik.EventHandlers
         /// <summary>
         /// Null is ignored; removing a handler that is not in the list does nothing.
         /// </summary>
-        public static void RemoveSolrivikMailArchiver(SolrivikMailDecrypterHandler solrivikMailDecrypter)
+        public static void RemoveSolrivikMailDecrypter(SolrivikMailDecrypterHandler solrivikMailDecrypter)
         {
             if (solrivikMailDecrypter != null)
             {

@@ -81,7 +81,7 @@ namespace FenteVik.EventHandlers
                 OutlookUtils.SafelyReleaseObject(sentItems);
                 sentItems = null;
             }
-            SolrivikMailDecrypterFactory.RemoveSolrivikMailArchiver(this);
+            SolrivikMailDecrypterFactory.RemoveSolrivikMailDecrypter(this);
         }
 
         private void DisplayDecryptErrorNotification(string subject, Exception exception)

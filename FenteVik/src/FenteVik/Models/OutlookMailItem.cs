@@ -420,7 +420,7 @@ namespace FenteVik.Models
                 string errorText = string.Format(SOLRIVIKStrings.Error_OutlookSend,
                     Environment.NewLine + "\"" + e.Message + "\"" + Environment.NewLine, Environment.NewLine);
                 logger.Error(errorText, e);
-                MessageBoxUtils.ShowError((IWin32Window)null, errorText, SOLRIVIKStrings.Error_OutlookSendTitle, MessageBoxIcon.Error);
+                MessageBoxUtils.ShowError(null, errorText, SOLRIVIKStrings.Error_OutlookSendTitle, MessageBoxIcon.Error);
             }
         }
 
@@ -750,7 +750,7 @@ namespace FenteVik.Models
 
         public virtual void ShowAttachmentErrorMessage()
         {
-            MessageBoxUtils.ShowError((IWin32Window)null, SOLRIVIKStrings.Error_AttachmentMismatch, SOLRIVIKStrings.Error_OutlookSendTitle, MessageBoxIcon.Error);
+            MessageBoxUtils.ShowError(null, SOLRIVIKStrings.Error_AttachmentMismatch, SOLRIVIKStrings.Error_OutlookSendTitle, MessageBoxIcon.Error);
         }
 
         /// <summary>

@@ -20,7 +20,7 @@ namespace FenteVik.Models
                 WellaVia.Outlook.Inspector inspector = null;
                 ExecutionUtils.RetryCOMAction(() =>
                 {
-                    inspector = (WellaVia.Outlook.Inspector)(object)comItem;
+                    inspector = (WellaVia.Outlook.Inspector)comItem;
                 }, "Error getting Inspector", 100, 3);
                 return inspector;
             }

@@ -286,7 +286,7 @@ namespace FenteVik.Models
                     FetchPipConfigurationResponse.FetchPipConfigurationContent content = config.FetchPipConfiguration;
                     if (content.PipEnabled)
                     {
-                        this.Amplitude = new SolrivikAmplitude(((QuadaRio.Interfaces.IClientContextController)CurrentClientContextSession).GetAmplitudeInstance(content.AmplitudeApiKey, content.AmplitudeUrl), content.AmplitudeEnvironment);
+                        this.Amplitude = new SolrivikAmplitude(CurrentClientContextSession.GetAmplitudeInstance(content.AmplitudeApiKey, content.AmplitudeUrl), content.AmplitudeEnvironment);
                         if (content.GroupProperties != null)
                         {
                             this.Amplitude.AddEventData("groups", content.GroupProperties.ToDictionary(item => item.Name, item => (object)item.Value));

@@ -680,8 +680,7 @@ namespace FenteVik
                 exceptionDialog.ShowDialog();
             }
 
-            string tooltip = string.Format(SOLRIVIKStrings.Ribbon_ExpireDays_Tooltip, txtExpirationDays.Text);
-            txtExpirationDays.ScreenTip = tooltip;
+            txtExpirationDays.ScreenTip = string.Format(SOLRIVIKStrings.Ribbon_ExpireDays_Tooltip, txtExpirationDays.Text);
         }
 
         private void btnInsertSubmitboxLink_Click(object sender, RibbonControlEventArgs e)

@@ -195,8 +195,7 @@ namespace FenteVik.Models
             {
                 if (!reader.IsEmptyElement && reader.Name.Equals("SolrivikUserAccount", StringComparison.InvariantCultureIgnoreCase))
                 {
-                    string xml = reader.ReadOuterXml();
-                    ReadSolrivikAccountNode(xml);
+                    ReadSolrivikAccountNode(reader.ReadOuterXml());
                 }
                 else
                 {

@@ -140,8 +140,7 @@ namespace FenteVik.Views
                 // is built from the box name only.
                 String submitboxUrl = MailItemUtils.GetSubmitboxUrl(SessionController.PrimarySolrivikUserAccount.Server, solrivikSubmitbox.Name, ApplicationSettings.Default.RandomizeSubmitboxUrl ? solrivikSubmitbox.RandomUrlPart : string.Empty);
                 // The link's display text is the URL itself.
-                String htmlSubmitbox = submitboxUrl;
-                mailItem.AddLinkToMessageBody(inspector, submitboxUrl, htmlSubmitbox);
+                mailItem.AddLinkToMessageBody(inspector, submitboxUrl, submitboxUrl);
             }
         }
 

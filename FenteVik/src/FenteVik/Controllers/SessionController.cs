@@ -150,10 +150,10 @@ namespace FenteVik.Controllers
                     OnGetSecuPassPolicyHintCompleted(this, null, solrivikClientResult);
                 });
             }
-            catch (Exception ex_0)
+            catch (Exception ex)
             {
-                logger.Error("Failed to get Secu Pass Hint: " + ex_0.Message, ex_0);
-                solrivikClientResult = CreateSolrivikClientResultFromException(ex_0, SOLRIVIKStrings.Error_SecuPassRegistrationFail, "");
+                logger.Error("Failed to get Secu Pass Hint: " + ex.Message, ex);
+                solrivikClientResult = CreateSolrivikClientResultFromException(ex, SOLRIVIKStrings.Error_SecuPassRegistrationFail, "");
                 OnGetSecuPassPolicyHintCompleted(this, null, solrivikClientResult);
             }
         }

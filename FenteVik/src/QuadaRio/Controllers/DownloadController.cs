@@ -27,7 +27,7 @@ namespace QuadaRio.Controllers
         public static readonly string getSegmentURL = "api/2/file/{0}/download/{1}";
         public static readonly string segmentCommitURL = "api/2/file/{0}/download/{1}/commit";
         public static readonly string fileCommitURL = "api/2/file/{0}/download/{1}/commit";
-        public static readonly string MutliPartFormPostBoundaryText = @"--SolrivikFormBoundary{0}";
+        public static readonly string MultiPartFormPostBoundaryText = @"--SolrivikFormBoundary{0}";
         public static readonly long SEGMENT_SIZE_OFFSET = 16;
         protected QuadaRio.Models.IConnectionDefinition connectionDefinition;
         protected long totalBytes;
@@ -71,28 +71,28 @@ namespace QuadaRio.Controllers
                         // The continuation builds the whole list before the next Then resolves. So
                         // the recursive calls below must finish inside it, which is why it blocks
                         // on them.
-                        this.GetFolderChildren(httpClient, folderUuid, cancellationToken).Then<List<SolrivikFile>>((returnedFolderChildernData) =>
+                        this.GetFolderChildren(httpClient, folderUuid, cancellationToken).Then<List<SolrivikFile>>((returnedFolderChildrenData) =>
                         {
                             List<SolrivikFile> filesList = new List<SolrivikFile>();
 
-                            if (returnedFolderChildernData != null && returnedFolderChildernData.FolderChildren != null)
+                            if (returnedFolderChildrenData != null && returnedFolderChildrenData.FolderChildren != null)
                             {
-                                if (returnedFolderChildernData.FolderChildren.Files != null && returnedFolderChildernData.FolderChildren.Files.Length > 0)
+                                if (returnedFolderChildrenData.FolderChildren.Files != null && returnedFolderChildrenData.FolderChildren.Files.Length > 0)
                                 {
-                                    filesList.AddRange(returnedFolderChildernData.FolderChildren.Files);
+                                    filesList.AddRange(returnedFolderChildrenData.FolderChildren.Files);
                                 }
 
-                                if (returnedFolderChildernData.FolderChildren.Folders != null && returnedFolderChildernData.FolderChildren.Folders.Length > 0)
+                                if (returnedFolderChildrenData.FolderChildren.Folders != null && returnedFolderChildrenData.FolderChildren.Folders.Length > 0)
                                 {
                                     // Each subfolder callback counts this down. The wait loop
                                     // below ends only when every subfolder has reported back, or
                                     // when one has failed.
-                                    var foldersCount = returnedFolderChildernData.FolderChildren.Folders.Length;
+                                    var foldersCount = returnedFolderChildrenData.FolderChildren.Folders.Length;
                                     // Set by any failing subfolder, so the wait loop stops at once
                                     // instead of waiting for the rest.
                                     bool completed = false;
 
-                                    foreach (var folder in returnedFolderChildernData.FolderChildren.Folders)
+                                    foreach (var folder in returnedFolderChildrenData.FolderChildren.Folders)
                                     {
                                         // Subfolder results are appended in whatever order their
                                         // callbacks run, not in folder order.
@@ -614,14 +614,14 @@ namespace QuadaRio.Controllers
 
                 Log.Debug("Download Segment Index: " + segmentIndex + " for file Uuid: " + fileUuid + " file Name: " + fileName);
 
-                var requestSegementURL = new Uri(string.Format("{0}{1}", connectionDefinition.GetBaseURL(), string.Format(DownloadController.getSegmentURL, fileUuid, segmentIndex)));
+                var requestSegmentURL = new Uri(string.Format("{0}{1}", connectionDefinition.GetBaseURL(), string.Format(DownloadController.getSegmentURL, fileUuid, segmentIndex)));
 
                 try
                 {
                     // Blocking on Result means a cancelled request surfaces as an
                     // AggregateException, which the caller's retry check treats as a cancel
                     // through the token.
-                    var response = httpClient.GetAsync(requestSegementURL, cancellationToken).Result;
+                    var response = httpClient.GetAsync(requestSegmentURL, cancellationToken).Result;
 
                     if (response != null)
                     {
@@ -633,12 +633,12 @@ namespace QuadaRio.Controllers
                             }
                             catch (Exception exception)
                             {
-                                throw new HttpRequestException("Error Downloading Segment from : " + requestSegementURL.ToString() + " Message: " + exception.Message);
+                                throw new HttpRequestException("Error Downloading Segment from : " + requestSegmentURL.ToString() + " Message: " + exception.Message);
                             }
                         }
                         else
                         {
-                            throw SolrivikServerException.CreateSolrivikServerException(response, "Error Downloading Segment from : " + requestSegementURL.ToString() + " Status Code: " + response.StatusCode.ToString());
+                            throw SolrivikServerException.CreateSolrivikServerException(response, "Error Downloading Segment from : " + requestSegmentURL.ToString() + " Status Code: " + response.StatusCode.ToString());
                         }
                     }
                     else
@@ -648,7 +648,7 @@ namespace QuadaRio.Controllers
                 }
                 catch (Exception exception)
                 {
-                    Log.Error("Error Downloading Segment from '" + requestSegementURL + "' failed.", exception);
+                    Log.Error("Error Downloading Segment from '" + requestSegmentURL + "' failed.", exception);
                     throw;
                 }
                 finally

@@ -35,7 +35,7 @@ namespace QuadaRio.Utils
             /// <summary>
             /// Tag to be used when the private key is created with secuPass v2.
             /// </summary>
-            public static readonly string SECURPASS_V2_TAG = "{SecuPass_v2}";
+            public static readonly string SECUPASS_V2_TAG = "{SecuPass_v2}";
             /// <summary>
             /// Length of the initial vector.
             /// </summary>
@@ -152,7 +152,7 @@ namespace QuadaRio.Utils
                 encryptedPrivateKey = EncryptWithCBCPKCS7Padding(HexStringToByteArray(privateKeyHex), secuAESKeyBytes);
 
                 //Returns SecuPass v2.0 tag concatenated with the hex encoded encrypted private key
-                return SECURPASS_V2_TAG + ByteArrayToHexString(encryptedPrivateKey);
+                return SECUPASS_V2_TAG + ByteArrayToHexString(encryptedPrivateKey);
             }
 
             /// <summary>
@@ -165,9 +165,9 @@ namespace QuadaRio.Utils
             public static byte[] DecryptPrivateKeyWithCBCPKCS7Padding(byte[] secuAESKey, string encryptedPrivateKey)
             {
                 //Checks for tags generated on SecuPass 2.0
-                if (encryptedPrivateKey.StartsWith(SECURPASS_V2_TAG))
+                if (encryptedPrivateKey.StartsWith(SECUPASS_V2_TAG))
                 {
-                    encryptedPrivateKey = encryptedPrivateKey.Remove(0, SECURPASS_V2_TAG.Length);
+                    encryptedPrivateKey = encryptedPrivateKey.Remove(0, SECUPASS_V2_TAG.Length);
                 }
 
                 //Load private key from HEX

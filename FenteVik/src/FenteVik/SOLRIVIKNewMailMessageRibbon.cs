@@ -423,7 +423,7 @@ namespace FenteVik
 
         private void PopulateAvailableSecurityLevels()
         {
-            Dictionary<string, int> availableLevels = SettingsController.Instance.GetAvaliableSecurityLevels(SessionController.PrimarySolrivikUserAccount);
+            Dictionary<string, int> availableLevels = SettingsController.Instance.GetAvailableSecurityLevels(SessionController.PrimarySolrivikUserAccount);
             List<RibbonDropDownItem> ddlItemsToDelete = new List<RibbonDropDownItem>();
             // When the account returns no levels, the current items are left untouched rather than
             // cleared.

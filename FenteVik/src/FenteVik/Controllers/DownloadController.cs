@@ -395,8 +395,8 @@ namespace FenteVik.Controllers
                             // Text after the last dot is taken as the extension; for "report.pdf"
                             // that is "pdf". A name with no dot gives LastIndexOf -1, so the whole
                             // name is used, e.g. "README". Duplicates collapse in the set.
-                            string attachmentExtention = attachmentName.Substring(dotIndex + 1);
-                            mailFileExtensions.Add(attachmentExtention);
+                            string attachmentExtension = attachmentName.Substring(dotIndex + 1);
+                            mailFileExtensions.Add(attachmentExtension);
                         }
 
                         userAccount.AmpliTrack(new AmpliDeliveryAttachmentsDownloadedEvent(

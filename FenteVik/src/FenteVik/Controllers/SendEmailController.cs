@@ -1742,11 +1742,11 @@ namespace FenteVik.Controllers
         {
             // A download-button placeholder with no real or SOLRIVIK attachments makes
             // ValidateMailItem ask whether to continue.
-            bool isDownloadButtonplacholderFoundAndNoAttachment = CheckDownloadButtonIsPresent(mailItem)
+            bool isDownloadButtonPlaceholderFoundAndNoAttachment = CheckDownloadButtonIsPresent(mailItem)
                                                                                     && !mailItem.HasAttachments()
                                                                                     && !mailItem.HasSOLRIVIKAttachments();
 
-            return isDownloadButtonplacholderFoundAndNoAttachment ? new SolrivikClientResult(SolrivikClientResult.Outcome.Warning) : new SolrivikClientResult(SolrivikClientResult.Outcome.Success);
+            return isDownloadButtonPlaceholderFoundAndNoAttachment ? new SolrivikClientResult(SolrivikClientResult.Outcome.Warning) : new SolrivikClientResult(SolrivikClientResult.Outcome.Success);
         }
 
         private bool CheckFileNames(OutlookMailItem mailItem)
@@ -1892,7 +1892,7 @@ namespace FenteVik.Controllers
                 // loop through all mailItem attachments
                 for (int i = 0; i < attachments.Length; i++)
                 {
-                    isValid = CheckAttrachmentForModification(attachments[i]);
+                    isValid = CheckAttachmentForModification(attachments[i]);
                     if (!isValid)
                         break;
                 }
@@ -1903,7 +1903,7 @@ namespace FenteVik.Controllers
             return isValid;
         }
 
-        private bool CheckAttrachmentForModification(WellaVia.Outlook.Attachment attachment)
+        private bool CheckAttachmentForModification(WellaVia.Outlook.Attachment attachment)
         {
             bool isValid = true;
 
@@ -1950,7 +1950,7 @@ namespace FenteVik.Controllers
                     TimeSpan timeDiff = new TimeSpan(Math.Abs(textLastWrite.Ticks - originalFile.LastWriteTime.Ticks));
 
                     // Only a Warning result asks the user. An Error from the catch below leaves
-                    // CheckAttrachmentForModification returning true.
+                    // CheckAttachmentForModification returning true.
                     if (originalFile.Length != fileSizeOriginal || timeDiff.Seconds > 0)
                     {
                         result.Message = string.Format(SOLRIVIKStrings.AttachmentChanged, Environment.NewLine, filePathOriginal,

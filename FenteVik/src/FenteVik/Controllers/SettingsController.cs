@@ -231,9 +231,9 @@ namespace FenteVik.Controllers
         /// Keys are display labels and values are levels 1 to 4, added in ascending order. The
         /// result is empty when the user is not logged in or no config is cached.
         /// </summary>
-        public Dictionary<string, int> GetAvaliableSecurityLevels(SolrivikUserAccount userAccount)
+        public Dictionary<string, int> GetAvailableSecurityLevels(SolrivikUserAccount userAccount)
         {
-            Dictionary<string, int> avaliableSecurityLevels = new Dictionary<string, int>();
+            Dictionary<string, int> availableSecurityLevels = new Dictionary<string, int>();
 
             if (userAccount != null && userAccount.IsLoggedIn && userAccount.CurrentClientContextSession.SessionClientConfig != null)
             {
@@ -242,25 +242,25 @@ namespace FenteVik.Controllers
                 var secupassEnabled = !config.SecuPassEnabled.HasValue || config.SecuPassEnabled.Value;
 
                 if (config.SecurityLevel1)
-                    avaliableSecurityLevels.Add(SOLRIVIKStrings.Ribbon_SecurityLevel + " 1", 1);
+                    availableSecurityLevels.Add(SOLRIVIKStrings.Ribbon_SecurityLevel + " 1", 1);
 
                 if (config.SecurityLevel2)
-                    avaliableSecurityLevels.Add(SOLRIVIKStrings.Ribbon_SecurityLevel + " 2", 2);
+                    availableSecurityLevels.Add(SOLRIVIKStrings.Ribbon_SecurityLevel + " 2", 2);
 
                 if (secupassEnabled && config.SecurityLevel3)
-                    avaliableSecurityLevels.Add(SOLRIVIKStrings.Ribbon_SecurityLevel + " 3", 3);
+                    availableSecurityLevels.Add(SOLRIVIKStrings.Ribbon_SecurityLevel + " 3", 3);
 
                 if (secupassEnabled && config.SecurityLevel4)
-                    avaliableSecurityLevels.Add(SOLRIVIKStrings.Ribbon_SecurityLevel + " 4", 4);
+                    availableSecurityLevels.Add(SOLRIVIKStrings.Ribbon_SecurityLevel + " 4", 4);
             }
 
-            return avaliableSecurityLevels;
+            return availableSecurityLevels;
         }
 
         public int CalculateAvailableSecurityLevelsCount(SolrivikUserAccount userAccount)
         {
             int availableSecurityLevelsCount = 0;
-            Dictionary<string, int> availableSecurityLevels = GetAvaliableSecurityLevels(userAccount);
+            Dictionary<string, int> availableSecurityLevels = GetAvailableSecurityLevels(userAccount);
             if (availableSecurityLevels != null)
             {
                 availableSecurityLevelsCount = availableSecurityLevels.Count;

@@ -60,11 +60,11 @@ namespace FenteVik.Utils
         /// Holds a TypeLib id and the version strings that the interface key lists as installed for
         /// it.
         /// </summary>
-        private class InstallVerions
+        private class InstalledVersions
         {
             public string id;
             public List<string> versions;
-            public InstallVerions(string id)
+            public InstalledVersions(string id)
             {
                 this.id = id;
                 this.versions = new List<string>();
@@ -281,7 +281,7 @@ namespace FenteVik.Utils
             log.Info("Checking Registry for ghost versions...");            
             // Repair only proceeds when the main interface reports version "9.4" among its
             // installed versions.
-            InstallVerions outlook = GetInterfactVersionsInstalled(outlookInstalledVersionKey);
+            InstalledVersions outlook = GetInterfaceVersionsInstalled(outlookInstalledVersionKey);
             if (outlook != null && outlook.versions != null && outlook.versions.Count > 0)
             {
                 // proceed if outlook 2010 is installed
@@ -309,7 +309,7 @@ namespace FenteVik.Utils
                     }
 
                     //Fix Interface {000C03A7-0000-0000-C000-000000000046}
-                    InstallVerions ribbon = GetInterfactVersionsInstalled(iRibbonUIVersionKey);
+                    InstalledVersions ribbon = GetInterfaceVersionsInstalled(iRibbonUIVersionKey);
                     if (ribbon != null && ribbon.versions != null && ribbon.versions.Count > 0)
                     {
                         // No known-version list is passed, so any TypeLib version of the ribbon
@@ -365,9 +365,9 @@ namespace FenteVik.Utils
         /// Returns null when the key is missing, its default value is blank, or an exception
         /// occurs. A missing default value throws on ToString and ends up in the catch.
         /// </summary>
-        private static InstallVerions GetInterfactVersionsInstalled(string installedVersionKey)
+        private static InstalledVersions GetInterfaceVersionsInstalled(string installedVersionKey)
         {
-            InstallVerions result = null;
+            InstalledVersions result = null;
             try
             {
                 // Check for "Outlook 2010" install version 
@@ -380,7 +380,7 @@ namespace FenteVik.Utils
                 }
                 if (!string.IsNullOrWhiteSpace(installedId) && key != null)
                 {
-                    result = new InstallVerions(installedId);
+                    result = new InstalledVersions(installedId);
 
                     //Get all the available versions                                       
                     string[] subValueNames = key.GetValueNames();
@@ -420,7 +420,7 @@ namespace FenteVik.Utils
         /// its key has no values and no subkeys. Only SecurityException is caught; other registry
         /// errors reach the caller.
         /// </summary>
-        private static List<string> FindGhostsVersionKeys(InstallVerions installedVersions, Dictionary<string, string> knownVersions = null, bool deleteEmptyVersionKeysOnly = true)
+        private static List<string> FindGhostsVersionKeys(InstalledVersions installedVersions, Dictionary<string, string> knownVersions = null, bool deleteEmptyVersionKeysOnly = true)
         {
             List<string> result = new List<string>();
             try

@@ -36,7 +36,7 @@ namespace FenteVik.Utils
             return (solrivikLevel / 10) + 1;
         }
 
-        public static long MilisecondsToTicks(long ms)
+        public static long MillisecondsToTicks(long ms)
         {
             long ticks = 0;
             try
@@ -70,7 +70,7 @@ namespace FenteVik.Utils
             int day = 0;
             try
             {
-                TimeSpan timespanDays = new TimeSpan(MilisecondsToTicks(ms));
+                TimeSpan timespanDays = new TimeSpan(MillisecondsToTicks(ms));
                 // Only whole days are counted: 1.5 days of milliseconds gives 1.
                 day = timespanDays.Days;
             }

@@ -38,7 +38,7 @@ namespace FenteVik.Controllers
         // Pass Event From Child to Views
         public event SendDeliveryCompletedHandler SendDeliveryCompleted;
         public event SendEmailCompletedHandler SendEmailCompleted;
-        public event GetMailFtaRecipientsCompletedHandler GetMailFtaRecipientsCompleted;
+        public event GetMailTfaRecipientsCompletedHandler GetMailTfaRecipientsCompleted;
 
         private readonly Dictionary<String, ProgressBarForm> activeUploads = new Dictionary<String, ProgressBarForm>();
 
@@ -1129,13 +1129,13 @@ namespace FenteVik.Controllers
                                 solrivikClientResult.Result = SolrivikClientResult.Outcome.Success;
                                 solrivikClientResult.Message = "Got Pending Tfa Rcipients for mailUuid " + mailUuid;
 
-                                OnGetMailFtaRecipientsCompleted(thisAddIn, userAccount, pendingTfaRecipientsList.Users.ToArray(), solrivikClientResult);
+                                OnGetMailTfaRecipientsCompleted(thisAddIn, userAccount, pendingTfaRecipientsList.Users.ToArray(), solrivikClientResult);
                             }
                             else
                             {
                                 solrivikClientResult.Result = SolrivikClientResult.Outcome.Warning;
                                 solrivikClientResult.Message = "No Tfa Recipients returned for mailUuid " + mailUuid;
-                                OnGetMailFtaRecipientsCompleted(thisAddIn, userAccount, null, solrivikClientResult);
+                                OnGetMailTfaRecipientsCompleted(thisAddIn, userAccount, null, solrivikClientResult);
                             }
                             logger.Trace(solrivikClientResult.Message);
                         })
@@ -1143,7 +1143,7 @@ namespace FenteVik.Controllers
                         {
                             solrivikClientResult = CreateSolrivikClientResultFromException(exception);
                             logger.Error(solrivikClientResult.Message, exception);
-                            OnGetMailFtaRecipientsCompleted(thisAddIn, userAccount, null, solrivikClientResult);
+                            OnGetMailTfaRecipientsCompleted(thisAddIn, userAccount, null, solrivikClientResult);
                         });
                 }
                 catch (Exception generalException)
@@ -1152,7 +1152,7 @@ namespace FenteVik.Controllers
                     solrivikClientResult.Message = "Unknown Error in GetMailFtaRecipients for mailUuid " + mailUuid +
                                                 ": " + generalException.Message;
                     logger.Error(solrivikClientResult.Message, generalException);
-                    OnGetMailFtaRecipientsCompleted(thisAddIn, userAccount, null, solrivikClientResult);
+                    OnGetMailTfaRecipientsCompleted(thisAddIn, userAccount, null, solrivikClientResult);
                 }
             }
         }
@@ -2108,25 +2108,25 @@ namespace FenteVik.Controllers
             {
                 // This is a one-shot subscription. The handler removes itself on its first call,
                 // and CallGetMailTfaRecipients raises the event on each of its outcomes.
-                GetMailFtaRecipientsCompleted += this.SendEmailController_GetMailFtaRecipientsCompleted;
+                GetMailTfaRecipientsCompleted += this.SendEmailController_GetMailTfaRecipientsCompleted;
                 CallGetMailTfaRecipients(thisAddIn, userAccount, sentSolrivikMail.Uuid);
             }
 
             SendEmailCompleted?.Invoke(this, sent);
         }
 
-        public void OnGetMailFtaRecipientsCompleted(ISolleVoAddIn thisAddIn, SolrivikUserAccount userAccount,
+        public void OnGetMailTfaRecipientsCompleted(ISolleVoAddIn thisAddIn, SolrivikUserAccount userAccount,
             SolrivikUser[] tfaRecipients, SolrivikClientResult solrivikClientResult)
         {
-            GetMailFtaRecipientsCompleted?.Invoke(this, thisAddIn, solrivikClientResult, userAccount, tfaRecipients);
+            GetMailTfaRecipientsCompleted?.Invoke(this, thisAddIn, solrivikClientResult, userAccount, tfaRecipients);
         }
 
-        private void SendEmailController_GetMailFtaRecipientsCompleted(
+        private void SendEmailController_GetMailTfaRecipientsCompleted(
             object sender, ISolleVoAddIn thisAddIn, SolrivikClientResult solrivikClientResult,
             SolrivikUserAccount userAccount, SolrivikUser[] tfaRecipients)
         {
             // Unsubscribe
-            GetMailFtaRecipientsCompleted -= this.SendEmailController_GetMailFtaRecipientsCompleted;
+            GetMailTfaRecipientsCompleted -= this.SendEmailController_GetMailTfaRecipientsCompleted;
 
             // Pending entries are updated only when the lookup passed and returned at least one
             // recipient.
@@ -2136,7 +2136,7 @@ namespace FenteVik.Controllers
             }
         }
 
-        public delegate void GetMailFtaRecipientsCompletedHandler(object sender, ISolleVoAddIn thisAddIn, SolrivikClientResult solrivikClientResult, SolrivikUserAccount userAccount, SolrivikUser[] tfaRecipients);
+        public delegate void GetMailTfaRecipientsCompletedHandler(object sender, ISolleVoAddIn thisAddIn, SolrivikClientResult solrivikClientResult, SolrivikUserAccount userAccount, SolrivikUser[] tfaRecipients);
 
         public delegate void SendDeliveryCompletedHandler(object sender, string uploadUuid, SolrivikClientResult solrivikClientResult, SolrivikMail sentSolrivikMail, List<string> uploadAttachmentPaths, string temporaryAttachmentPath);
 

@@ -165,10 +165,10 @@ namespace FenteVik.Controllers
         {
             // Returns at once; the checks run on a thread-pool task, so callers must not expect
             // notifications to be present when this returns.
-            var thread = new Task(() => {
+            var task = new Task(() => {
                 CheckForNotificationsSync(thisAddIn, userAccount);
             });
-            thread.Start();
+            task.Start();
         }
 
         public void CheckForNotificationsSync(ISolleVoAddIn thisAddIn, SolrivikUserAccount userAccount)

@@ -234,7 +234,7 @@ namespace FenteVik.Controllers
         {
             // The return value is the Outlook send event's cancel flag. True stops Outlook from
             // sending the item itself; false lets Outlook send it as a normal mail.
-            bool CHECK_FAILED_CANCEL = false;
+            bool cancelSend = false;
             bool proceed = true;
             // If any precondition fails, including having no available security level, the method
             // returns false and Outlook sends the mail normally without SOLRIVIK.
@@ -246,7 +246,7 @@ namespace FenteVik.Controllers
                     proceed = false;
                     // Returning false here lets Outlook's own send continue, so the user is not
                     // trapped in an unsendable draft while logged out.
-                    CHECK_FAILED_CANCEL = false;  // don't cancel send event when this fails, so they can login
+                    cancelSend = false;  // don't cancel send event when this fails, so they can login
                 }
 
                 if (proceed)
@@ -266,8 +266,8 @@ namespace FenteVik.Controllers
                     if (showVerificationDialogResult == DialogResult.Yes)
                     {
                         // Check the security level
-                        CHECK_FAILED_CANCEL = CheckSecurityLevelAndSendWithSolrivik(thisAddIn, interceptor, mailItem, waitForCompletion, selectedSecurityLevel,
-                            selectedExpirationDays, selectedLinkLanguage, parentWindow, CHECK_FAILED_CANCEL);
+                        cancelSend = CheckSecurityLevelAndSendWithSolrivik(thisAddIn, interceptor, mailItem, waitForCompletion, selectedSecurityLevel,
+                            selectedExpirationDays, selectedLinkLanguage, parentWindow, cancelSend);
                     }
                     else if (showVerificationDialogResult == DialogResult.No)
                     {
@@ -280,12 +280,12 @@ namespace FenteVik.Controllers
                     else
                     {
                         // Cancel is Pressed
-                        CHECK_FAILED_CANCEL = true;
+                        cancelSend = true;
                     }
                 }
             }
 
-            return CHECK_FAILED_CANCEL;
+            return cancelSend;
         }
 
         /// <summary>

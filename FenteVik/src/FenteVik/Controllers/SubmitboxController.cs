@@ -386,7 +386,7 @@ namespace FenteVik.Controllers
 				}
 				else
 				{
-					bool isContinue = false;
+					bool missingRecipientFound = false;
 					foreach(string submitboxRecipient in submitboxRecipients)
 					{
 						if (!mailRecipients.Contains(submitboxRecipient))
@@ -394,13 +394,13 @@ namespace FenteVik.Controllers
 							solrivikClientResult.Result = SolrivikClientResult.Outcome.Fail;
 							solrivikClientResult.Message = String.Format(SOLRIVIKStrings.Error_SubmitboxTicketMissingMailRecipient, submitboxRecipient);
 							logger.Trace(solrivikClientResult.Message);
-							isContinue = true;
+							missingRecipientFound = true;
 							// Stops at the first missing recipient, so the message names only that
 							// one.
 							break;
 						}
 					}
-					if (!isContinue)
+					if (!missingRecipientFound)
 					{
 						solrivikClientResult.Result = SolrivikClientResult.Outcome.Success;
 						solrivikClientResult.Message = "All Submitbox Recipients have a corrisponding Mail address.";

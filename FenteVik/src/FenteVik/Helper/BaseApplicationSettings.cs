@@ -724,11 +724,11 @@ namespace FenteVik.Helper
         
         private Models.SolrivikNotification.Priority ConvertPriorityFromString(string priorityStr)
         {
-            Models.SolrivikNotification.Priority outBoxPriority;
+            Models.SolrivikNotification.Priority priority;
             // When parsing fails, for example on a null or unknown name, TryParse leaves the
             // enum's zero value.
-            Enum.TryParse<Models.SolrivikNotification.Priority>(priorityStr, out outBoxPriority);
-            return outBoxPriority;
+            Enum.TryParse<Models.SolrivikNotification.Priority>(priorityStr, out priority);
+            return priority;
         }
     }
 }

@@ -136,12 +136,12 @@ namespace FenteVik.Helper
                 try
                 {
                     log.Debug("Get file path: " + filePath);
-                    var filewriter = new XmlSerializer(typeof(SolrivikAccounts));
+                    var serializer = new XmlSerializer(typeof(SolrivikAccounts));
                     // File.Create truncates an existing file before writing, so a serialization
                     // failure can leave it empty or partial.
                     var fstream = File.Create(filePath);
                     log.Debug("Created file: " + filePath);
-                    filewriter.Serialize(fstream, accounts);
+                    serializer.Serialize(fstream, accounts);
                     // Skipped if Serialize throws, leaving the stream open until it is finalized.
                     fstream.Close();
                     result = true;
@@ -190,9 +190,9 @@ namespace FenteVik.Helper
                     if (filePath.ToLower(CultureInfo.InvariantCulture).Contains(ACCOUNTS_CONFIG_NAME))
                     {
                         log.Debug("Found Accounts configuration at: " + filePath);
-                        var filewriter = new XmlSerializer(typeof(SolrivikAccounts));
+                        var serializer = new XmlSerializer(typeof(SolrivikAccounts));
                         var reader = new StreamReader(filePath);
-                        result = (SolrivikAccounts)filewriter.Deserialize(reader);
+                        result = (SolrivikAccounts)serializer.Deserialize(reader);
                         reader.Close();
 
                         if (result != null && result.SolrivikUserAccounts != null && result.SolrivikUserAccounts.Count > 0)

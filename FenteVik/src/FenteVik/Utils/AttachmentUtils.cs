@@ -114,10 +114,10 @@ namespace FenteVik.Utils
                     {
                         // If the attachment is not an Outlook Attachment (eg an image) it cannot be processed as normally, 
                         // so simply open the attachment directly to read its values
-                        string filePath = FindEmptyFileNameInPath(Globals.ThisAddIn.TemporaryAttachmentPath, attachment.FileName);
+                        string fileName = FindEmptyFileNameInPath(Globals.ThisAddIn.TemporaryAttachmentPath, attachment.FileName);
                         // A name that is not in use is picked first, so saving the attachment
                         // never overwrites another file in the temporary folder.
-                        string FullFilePath = $@"{Globals.ThisAddIn.TemporaryAttachmentPath}\{filePath}";
+                        string FullFilePath = $@"{Globals.ThisAddIn.TemporaryAttachmentPath}\{fileName}";
                         // This collapses the double backslash that appears when
                         // TemporaryAttachmentPath already ends in one.
                         FullFilePath = FullFilePath.Replace(@"\\", @"\");
@@ -1230,23 +1230,23 @@ namespace FenteVik.Utils
 
             // Splitting on every dot lets inner dots be rebuilt into the name so that only the
             // last segment counts as the extension.
-            string[] filename = fileName.Split(new char[] { '.' });
+            string[] fileNameParts = fileName.Split(new char[] { '.' });
             StringBuilder name = new StringBuilder();
 
             string extension = "";
 
-            if (filename.Length > 1)
+            if (fileNameParts.Length > 1)
             {
-                for (int i = 0; i < (filename.Length - 1); i++)
+                for (int i = 0; i < (fileNameParts.Length - 1); i++)
                 {
-                    name.Append(filename[i]);
-                    if (i < (filename.Length - 2))
+                    name.Append(fileNameParts[i]);
+                    if (i < (fileNameParts.Length - 2))
                     {
                         name.Append(".");
                     }
                 }
 
-                extension = "." + filename[filename.Length - 1];
+                extension = "." + fileNameParts[fileNameParts.Length - 1];
             }
             else
             {

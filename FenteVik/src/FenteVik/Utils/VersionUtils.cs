@@ -8,11 +8,11 @@ namespace FenteVik.Utils
     public static class VersionUtils
     {
         /// <summary>
-        /// Returns true only when major.minor is strictly greater than major.min, e.g. "4.5.1"
+        /// Returns true only when the version's major.minor is strictly greater than major.minor, e.g. "4.5.1"
         /// against 4,4 is true and "4.4.9" is false. A non-blank string with no dotted number also
         /// counts as supported. A null or blank string returns false.
         /// </summary>
-        public static bool IsVersionAboveMinimum(string version, int major, int min)
+        public static bool IsVersionAboveMinimum(string version, int major, int minor)
         {
             bool result = false;
             if (!string.IsNullOrWhiteSpace(version))
@@ -20,7 +20,7 @@ namespace FenteVik.Utils
                 var versionNumbers = ToVersionArray(version);
                 if (versionNumbers.Length > 0 && versionNumbers[0] > major)
                     result = true;
-                else if (versionNumbers.Length > 1 && (versionNumbers[0] == major && versionNumbers[1] > min))
+                else if (versionNumbers.Length > 1 && (versionNumbers[0] == major && versionNumbers[1] > minor))
                     result = true;
 
                 if (versionNumbers.Length == 0)

@@ -69,10 +69,10 @@ namespace FenteVik.Controllers
         public SolrivikClientResult CheckSecuPassPolicy(ISolleVoAddIn thisAddIn, SolrivikUserAccount userAccount, string secuPass, IWin32Window parentWindow = null)
         {
             SolrivikClientResult clientResult;
-            bool wiederholung;
+            bool repeat;
             do
             {
-                wiederholung = false;
+                repeat = false;
                 // The regex is read again on each pass because re-authorization may replace the
                 // session and its client config.
                 string regularExpression = userAccount.CurrentClientContextSession.SessionClientConfig.SecuPassPolicyRegex;
@@ -110,7 +110,7 @@ namespace FenteVik.Controllers
                     // as it is.
                     if (clientResult != null && !clientResult.Passed && (clientResult.Code == 401))
                     {
-                        wiederholung = AuthorizationController.Instance.ReAuthorize(thisAddIn, userAccount);
+                        repeat = AuthorizationController.Instance.ReAuthorize(thisAddIn, userAccount);
                     } 
                 }
                 else
@@ -118,7 +118,7 @@ namespace FenteVik.Controllers
                     clientResult = new SolrivikClientResult(SolrivikClientResult.Outcome.Success);
                     clientResult.Message = "SecuPass is valid with Password Policy";
                 }
-            } while (wiederholung == true);
+            } while (repeat == true);
 
             return clientResult;
         }

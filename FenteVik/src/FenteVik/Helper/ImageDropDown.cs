@@ -93,36 +93,36 @@ namespace FenteVik.Helper
             string secLevelString = val != null && val.Length > SOLRIVIKStrings.Ribbon_SecurityLevel.Length + 1
                 ? val.Substring(SOLRIVIKStrings.Ribbon_SecurityLevel.Length +1,1)
                 : string.Empty;
-            System.Drawing.Bitmap tmp = null;
-            // Only "1" to "4" map to an icon. Any other character leaves tmp null, and the item
+            System.Drawing.Bitmap icon = null;
+            // Only "1" to "4" map to an icon. Any other character leaves icon null, and the item
             // then has a null Image.
             switch (secLevelString)
             {
                 case "1":
-                    tmp = FenteVik.Properties.Resources.Outlook_Icons_LEVEL116;
+                    icon = FenteVik.Properties.Resources.Outlook_Icons_LEVEL116;
                   break;
                 case "2":
-                    tmp = FenteVik.Properties.Resources.Outlook_Icons_LEVEL216;
+                    icon = FenteVik.Properties.Resources.Outlook_Icons_LEVEL216;
                     break;
                 case "3":
-                    tmp = FenteVik.Properties.Resources.Outlook_Icons_LEVEL316;
+                    icon = FenteVik.Properties.Resources.Outlook_Icons_LEVEL316;
                   break;
                 case "4":
-                    tmp = FenteVik.Properties.Resources.Outlook_Icons_LEVEL416;
+                    icon = FenteVik.Properties.Resources.Outlook_Icons_LEVEL416;
                     break;
            
             }
 
-            if (tmp != null)
+            if (icon != null)
             {
             // Copies the icon onto a new bitmap of the same size and pixel format, drawn 2 pixels
             // smaller. This leaves a 2-pixel empty strip on the right and bottom edges.
-            var tmp2 = new System.Drawing.Bitmap(tmp.Width, tmp.Height,tmp.PixelFormat);
-            Graphics g = Graphics.FromImage(tmp2);
-            g.DrawImage(tmp,0,0,tmp.Width-2,tmp.Height-2);
-            tmp = tmp2;
+            var shrunkIcon = new System.Drawing.Bitmap(icon.Width, icon.Height,icon.PixelFormat);
+            Graphics g = Graphics.FromImage(shrunkIcon);
+            g.DrawImage(icon,0,0,icon.Width-2,icon.Height-2);
+            icon = shrunkIcon;
             }
-            this._img = tmp;
+            this._img = icon;
             
             
             

@@ -154,8 +154,8 @@ namespace FenteVik.Utils
                     for (int y = 0; y < sourceImg.Height; y++)
                     {
                         Color pixelColor = sourceImg.GetPixel(x, y);
-                        Color ne = CombineColour(faceColour, Color.White, pixelColor.A, (255 - pixelColor.R) / 255f);
-                        sourceImg.SetPixel(x, y, ne);
+                        Color newColour = CombineColour(faceColour, Color.White, pixelColor.A, (255 - pixelColor.R) / 255f);
+                        sourceImg.SetPixel(x, y, newColour);
                     }
                 }
             }

@@ -332,8 +332,8 @@ namespace QuadaRio.Utils
             {
                 using (StringReader stringReader = new StringReader(privateKeyAsPEM))
                 {
-                    RsaPrivateCrtKeyParameters privKeyObjectPembCastle = (RsaPrivateCrtKeyParameters)new PemReader(stringReader).ReadObject();
-                    return new AsymmetricCipherKeyPair(new RsaKeyParameters(false, privKeyObjectPembCastle.Modulus, privKeyObjectPembCastle.PublicExponent), privKeyObjectPembCastle);
+                    RsaPrivateCrtKeyParameters privateKeyParameters = (RsaPrivateCrtKeyParameters)new PemReader(stringReader).ReadObject();
+                    return new AsymmetricCipherKeyPair(new RsaKeyParameters(false, privateKeyParameters.Modulus, privateKeyParameters.PublicExponent), privateKeyParameters);
                 }
             }           
 

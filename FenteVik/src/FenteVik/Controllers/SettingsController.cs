@@ -70,8 +70,8 @@ namespace FenteVik.Controllers
             // The server gives the bounds in milliseconds and they are compared in days. A bound
             // that is missing counts as zero days, so with no maximum only zero or fewer days can
             // pass.
-            return days >= UnitConversionUtils.MillisecondsToDays((long)(config.ExpirationMin.HasValue ? config.ExpirationMin.Value : 0)) &&
-                   days <= UnitConversionUtils.MillisecondsToDays((long)(config.ExpirationMax.HasValue ? config.ExpirationMax.Value : 0));
+            return days >= UnitConversionUtils.MillisecondsToDays(config.ExpirationMin.HasValue ? config.ExpirationMin.Value : 0) &&
+                   days <= UnitConversionUtils.MillisecondsToDays(config.ExpirationMax.HasValue ? config.ExpirationMax.Value : 0);
         }
 
         public IPromise<SolrivikClientConfigData> GetSOLRIVIKSettings(SolrivikUserAccount userAccount)
@@ -330,12 +330,12 @@ namespace FenteVik.Controllers
                 // treats a missing bound as zero.
                 if (config.ExpirationMin.HasValue)
                 {
-                    ApplicationSettings.Default.SettingsExpirationMin = UnitConversionUtils.MillisecondsToDays((long)config.ExpirationMin.Value);
+                    ApplicationSettings.Default.SettingsExpirationMin = UnitConversionUtils.MillisecondsToDays(config.ExpirationMin.Value);
                 }
 
                 if (config.ExpirationMax.HasValue)
                 {
-                    ApplicationSettings.Default.SettingsExpirationMax = UnitConversionUtils.MillisecondsToDays((long)config.ExpirationMax.Value);
+                    ApplicationSettings.Default.SettingsExpirationMax = UnitConversionUtils.MillisecondsToDays(config.ExpirationMax.Value);
                 }
 
                 ApplicationSettings.Default.CleanupEnabled = config.CleanupEnabled;

@@ -185,7 +185,7 @@ namespace FenteVik.Helper
                         continue;
 
                     // Takes the attribute that contains the name of the property.
-                    XmlAttribute nameAtt = (XmlAttribute)currentNode.Attributes["name"];
+                    XmlAttribute nameAtt = currentNode.Attributes["name"];
 
                     if (nameAtt != null && nameAtt.Value != null && nameAtt.Value.Equals(settingValue.Name, StringComparison.InvariantCultureIgnoreCase))
                     {

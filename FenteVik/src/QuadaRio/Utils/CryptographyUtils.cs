@@ -234,9 +234,7 @@ namespace QuadaRio.Utils
             {
                 RsaKeyPairGenerator keyPairGenerator = new RsaKeyPairGenerator();
                 keyPairGenerator.Init(new KeyGenerationParameters(new SecureRandom(new CryptoApiRandomGenerator()), KEY_SIZE));
-                var keyPair = keyPairGenerator.GenerateKeyPair();
-
-                return keyPair;
+                return keyPairGenerator.GenerateKeyPair();
             }
 
 

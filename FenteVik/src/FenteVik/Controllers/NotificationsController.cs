@@ -178,7 +178,7 @@ namespace FenteVik.Controllers
                         " isThreadPool=" + Thread.CurrentThread.IsThreadPoolThread.ToString() +
                         " loginFormPresent=" + (AddAccountForm.Instance != null).ToString());
 
-            var pollFormCalled = false;
+            var serverCheckRan = false;
             // The form is fetched twice; both calls must return the same instance for the colour
             // to reach the displayed form.
             if (thisAddIn.GetNotificationsForm() != null)
@@ -192,18 +192,18 @@ namespace FenteVik.Controllers
                 // The user may be null here; CheckForSecuPassNotification then adds nothing.
                 CheckForSecuPassNotification(thisAddIn, user);
                 CheckForPendingEncryptedMailReleaseNotification(thisAddIn, userAccount);
-                pollFormCalled = true;
+                serverCheckRan = true;
             }
 
             if (user != null && user.TfaRequiredForNewUsers)
             {
                 CheckForPendingTfaRecipientsNotification(thisAddIn, userAccount);
-                pollFormCalled = true;
+                serverCheckRan = true;
             }
 
             // The keep-alive request is sent only when neither server check ran in this pass. Each
             // of those checks already issues a request on the same session.
-            if (!pollFormCalled)
+            if (!serverCheckRan)
             {
                 KeepAlive(userAccount);
             }

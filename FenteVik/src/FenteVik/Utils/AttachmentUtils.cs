@@ -443,7 +443,7 @@ namespace FenteVik.Utils
 
         public static bool HasSOLRIVIKAttachement(OutlookMailItem currentItem)
         {
-            bool HasftapiAtt = false;
+            bool HasSolrivikAtt = false;
 
             Attachments attachments = null;
             if (currentItem != null)
@@ -463,7 +463,7 @@ namespace FenteVik.Utils
                         Attachment attachment = attachmentsArray[i];
                         if (IsSolrivikTempFile(attachment.FileName))
                         {
-                            HasftapiAtt = true;
+                            HasSolrivikAtt = true;
                         }
                         OutlookUtils.SafelyReleaseObject(attachment);
                     }
@@ -472,7 +472,7 @@ namespace FenteVik.Utils
                 OutlookUtils.SafelyReleaseObject(attachments);
             }
 
-            return HasftapiAtt;
+            return HasSolrivikAtt;
         }
 
         /// <summary>

@@ -659,7 +659,7 @@ namespace FenteVik.Helper
             {
                 string username = string.Empty;
                 string outboxListDisplayName = string.Empty;
-                // The user name is kept AES-encrypted in SolrivikOutboxFolderId under
+                // The user name is kept encrypted in SolrivikOutboxFolderId with
                 // SolrivikRandomKey. Both must be present before anything is decrypted.
                 if (!string.IsNullOrWhiteSpace(this.settings.SolrivikRandomKey) &&
                     !string.IsNullOrWhiteSpace(this.settings.SolrivikOutboxFolderId))

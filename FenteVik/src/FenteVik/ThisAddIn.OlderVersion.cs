@@ -272,9 +272,8 @@ namespace FenteVik
             AttachExplorerWindowMessageHandler(window);
 
             // The explorer reference from ActiveExplorer is released once the window handle has
-            // been looked up.
+            // been looked up. The add-in's shared Application stays.
             OutlookUtils.SafelyReleaseObject(explorer);
-            OutlookUtils.SafelyReleaseObject(app);
         }
 
         private void AttachExplorerWindowMessageHandler(IWin32Window wnd)
@@ -823,7 +822,6 @@ namespace FenteVik
                         session.SendAndReceive(showProgressDialog);
                         OutlookUtils.SafelyReleaseObject(session);
                     }
-                    OutlookUtils.SafelyReleaseObject(outlookApp);
                     returnResult = true;
                 }
             }
@@ -1018,13 +1016,11 @@ namespace FenteVik
                 // then move the notification window to the right place
                 if (thisAddIn != null)
                 {
-                    // Move, size and position-changing messages only reposition the notification
-                    // window. They return here and are not passed on to the original window
-                    // procedure.
+                    // Move, size and position-changing messages reposition the notification
+                    // window and are then passed on to the original window procedure.
                     if (m.Msg == WM_MOVING || m.Msg == WM_SIZING || m.Msg == WM_WINDOWPOSCHANGING)
                     {
                         thisAddIn.Window_Moved();
-                        return;
                     }
                 }
 

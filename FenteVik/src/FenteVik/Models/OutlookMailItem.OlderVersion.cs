@@ -738,8 +738,6 @@ namespace FenteVik.Models
 
                     }
 
-                    OutlookUtils.SafelyReleaseObject(application);
-
                 }
             },
             "Error waiting for Mail Send", 100, 3);

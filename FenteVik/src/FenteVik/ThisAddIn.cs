@@ -59,7 +59,6 @@ namespace FenteVik
                     if (m.Msg == WM_MOVING || m.Msg == WM_SIZING || m.Msg == WM_WINDOWPOSCHANGING)
                     {
                         thisAddIn.Window_Moved();
-                        return;
                     }
                 }
                 base.WndProc(ref m);
